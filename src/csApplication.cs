@@ -1,0 +1,26 @@
+using UnityEngine;
+#if UNITY_ANDROID
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+#endif
+using UnityEngine.SceneManagement;
+
+
+public class csApplication : MonoBehaviour {
+    ///
+    /// ==================================================
+    /// CustomFunction
+    /// ==================================================
+    ///
+	public static RuntimePlatform platform() {
+		return Application.platform;
+	}
+
+	public static bool isIOS() {
+		return (platform () == RuntimePlatform.IPhonePlayer);
+	}
+
+	public static bool isAndroid() {
+		return (platform () == RuntimePlatform.Android);
+	}
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class iTweenMove : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+	
+	public void Move(float x,float y,GameObject target,string fuction)
+	{
+		iTween.MoveTo(gameObject, iTween.Hash ("x",x, "y",y,
+		                                       "time", 1.0f,
+		                                       "easetype", iTween.EaseType.easeOutCubic,
+		                                       "oncomplete", fuction,
+		                                       "oncompletetarget", target,
+		                                       "islocal",true,
+		                                       "movetopath",false
+		                                       ) );
+	}
+	
+	public void Move(Vector3[] movePath,GameObject target,string fuction)
+	{
+		iTween.MoveTo (gameObject, iTween.Hash ("x",0,
+		                                        "y",-762,
+		                                        "speed",2000,
+		                                        "easetype", iTween.EaseType.linear,
+		                                        "oncomplete", fuction,
+		                                        "oncompletetarget", target,
+		                                        "islocal", true,
+		                                        "movetopath",false
+		                                        ));
+	}
+	
+}
