@@ -6,13 +6,16 @@ using UnityEngine.Serialization;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-enum GemBonusType
+public enum GemBonusType
 {
-    NONE = 0,
-    MISSILE,
-    SORT,
-    HAMMER,
-    HINT
+    NONE = -1,
+    COIN = 0,
+    SCORE = 1,
+    LIFE_TIME = 2,
+    MISSILE = 3,
+    SORT = 4,
+    HAMMER = 5,
+    HINT = 6
 }
 
 public class GameBoardManager : GameDefine
@@ -449,7 +452,7 @@ public class GameBoardManager : GameDefine
 	/// </summary>
 	private void InitCardGem()
 	{
-		if (GameDataManager.Instance.GamePlayMode == GamePlayMode.NormalMode)
+		if (GameDataManager.Instance.GamePlayMode == GamePlayMode.StroyMode)
 		{
 			if (GameDataManager.Instance.MapIdx < 10)
 			{

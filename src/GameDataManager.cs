@@ -776,7 +776,7 @@ public class GameDataManager : GameDataDefine {
     /// </summary>
     public void setStar(int idx, int star) {
         if (idx >= 0) {
-            if (GamePlayMode.StoryMode == Instance.GamePlayMode ||
+            if (GamePlayMode.StroyMode == Instance.GamePlayMode ||
                 GamePlayMode.TestLocalMode == Instance.GamePlayMode) {
                 if (saveData.stars.Count > idx) {
                     if (star > saveData.stars [idx])
@@ -801,7 +801,7 @@ public class GameDataManager : GameDataDefine {
     /// Out-of-range indexes, null lists or other modes give 0.
     /// </summary>
     public int getStar(int idx) {
-        if (GamePlayMode.StoryMode == Instance.GamePlayMode ||
+        if (GamePlayMode.StroyMode == Instance.GamePlayMode ||
             GamePlayMode.TestLocalMode == Instance.GamePlayMode) {
             if (idx >= 0 && saveData.stars != null && saveData.stars.Count > idx) {
                 return saveData.stars [idx];

@@ -85,7 +85,7 @@ public class GameResultSuccessPopup : GameDataDefine
                     // treasure.
                     if (GameDataManager.Instance.MapIdx == GameDataManager.Instance.PlayStage)
                     {
-                        if (GameDataManager.Instance.GamePlayMode == GamePlayMode.STORY_MODE)
+                        if (GameDataManager.Instance.GamePlayMode == GamePlayMode.StroyMode)
                         {
                             forceForFixedCount = 10;
                         }
@@ -138,7 +138,7 @@ public class GameResultSuccessPopup : GameDataDefine
                         // 첫판일 경우 획득할 보물을 보상달로에서 획득할 보물로 강제 셋팅 함
                         if (GameDataManager.Instance.MapIdx < forceForFixedCount)
                         {
-                            if (GameDataManager.Instance.GamePlayMode == GamePlayMode.STORY_MODE)
+                            if (GameDataManager.Instance.GamePlayMode == GamePlayMode.StroyMode)
                             {
                                 forceTreasureForFirst = 0;
                             }
@@ -251,7 +251,7 @@ public class GameResultSuccessPopup : GameDataDefine
             }
         }
 
-        if (GameDataManager.Instance.GamePlayMode == GamePlayMode.STORY_MODE || GameDataManager.Instance.GamePlayMode == GamePlayMode.StroyCaveMode)
+        if (GameDataManager.Instance.GamePlayMode == GamePlayMode.StroyMode || GameDataManager.Instance.GamePlayMode == GamePlayMode.StroyCaveMode)
         {
             int beforeStar = GameDataManager.Instance.getStar( GameDataManager.Instance.MapIdx );
             // Only stars above the previous best pay out: 100 coins each, and they go to the
@@ -274,7 +274,7 @@ public class GameResultSuccessPopup : GameDataDefine
                 GameDataManager.Instance.PlayStage = GameDataManager.Instance.MapIdx+1;
                 GameDataManager.Instance.IsNewStageOpen = true;
                 // 스토리 모드일 경우 
-                if (GameDataManager.Instance.GamePlayMode == GamePlayMode.STORY_MODE)
+                if (GameDataManager.Instance.GamePlayMode == GamePlayMode.StroyMode)
                 {
                     GameDataManager.Instance.HeartCount += 1;
                 }

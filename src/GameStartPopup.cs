@@ -241,7 +241,7 @@ public class GameStartPopup : MonoBehaviour{
 
 		// Non-stage modes start without a heart, so gameStart stays true for them.
 		bool gameStart = true;
-		if(GameDataManager.Instance.GamePlayMode == GamePlayMode.MODE_STAGE){
+		if(GameDataManager.Instance.GamePlayMode == GamePlayMode.StroyMode){
 			gameStart = GameDataManager.Instance.UseHeart();
 		}
 
@@ -293,7 +293,7 @@ public class GameStartPopup : MonoBehaviour{
 
 		SoundManager.Instance.PlayEffect(SoundEType.PS_EFFECT_41);
 
-		if(GameDataManager.Instance.GamePlayMode == GamePlayMode.MODE_STAGE){
+		if(GameDataManager.Instance.GamePlayMode == GamePlayMode.StroyMode){
 			if(GameDataManager.Instance.HeartCount > 0){
 				isTouchLock = true;
 

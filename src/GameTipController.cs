@@ -5,7 +5,6 @@ using UnityEngine.UI;
 
 using System.Security.Cryptography;
 
-using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
 
 

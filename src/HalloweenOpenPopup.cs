@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using RootCsLib.Net;
 
 /// <summary>
 /// Event opening popup; buttons are ignored until the light and contents finish appearing.

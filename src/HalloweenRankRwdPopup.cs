@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using JsonFx.Json;
-using RootCsLib.Net;
 
 /// <summary>
 /// Event rank reward list, filled from the server reply rather than local data.

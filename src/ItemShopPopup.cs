@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Extension;
 
 public class ItemShopPopup : GameDataDefine, IStoreListener
 {	

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using UnityEngine.SceneManagement;
 
-using UnityEngine.Analytics;
 using UnityEngine.UI;
 
 public class LogoController : BaseController {

@@ -171,7 +171,7 @@ public class MainController : BaseController {
 	{
 		csNetworkManager.Instance.ClearParam ();
 
-		csNetworkManager.Instance.Request (RequestType._id, this.gameObject);
+		csNetworkManager.Instance.Request (RequestType.id, this.gameObject);
 	}
 
 	private void RequestSearchNick()
@@ -295,7 +295,7 @@ public class MainController : BaseController {
 				StrarGoogleLogin ();
 			}
 		}
-		else if (requestType == RequestType._id)
+		else if (requestType == RequestType.id)
 		{
 			SearchIdData data = new SearchIdData (dic);
 

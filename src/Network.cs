@@ -120,7 +120,7 @@ public class csNetworkManager : MonoBehaviour
         AddParam("DATA", enc);
     }
 	
-	public void Request( RequestType type, GameObject obj, string getParams )
+	public void Request( RequestType type, GameObject obj, string getParams = "" )
 	{
 		_isNetError = false;
 		

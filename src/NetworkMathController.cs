@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Stores;
 using JsonFx.Json;
 
 // 네트워크 Multi game Controller .

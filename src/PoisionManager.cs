@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using UnityEngine.SceneManagement;
-using UnityEngine.Analytics;
 using System.Security.Cryptography;
 
 /// <summary>

@@ -1,8 +1,4 @@
 using UnityEngine;
-#if UNITY_ANDROID
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
-#endif
 using UnityEngine.SceneManagement;
 
 

@@ -1,0 +1,27 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Plays on the card, then hands the card to Target's FinishEffectMissile and removes itself.
+/// </summary>
+public class EffectHammer : MonoBehaviour
+{
+	[HideInInspector] public GameObject Target;
+	[HideInInspector] public CardManager cardMgr;
+
+	void Start()
+	{
+		StartCoroutine(Play());
+	}
+
+	IEnumerator Play()
+	{
+		yield return new WaitForSeconds(0.5f);
+
+		if (Target != null)
+		{
+			Target.SendMessage("FinishEffectMissile", cardMgr);
+		}
+		Destroy(gameObject);
+	}
+}

@@ -1,0 +1,10 @@
+public enum GamePlayMode
+{
+	StroyMode = 0,
+	StroyCaveMode,
+	HalloweenMode,
+	BattleMode,
+	TestLocalMode,
+	TestLocalGrayMode,
+	TestServerMode
+}

@@ -1,0 +1,12 @@
+public enum GemType
+{
+	NONE = -1,
+	PRESENT = 0,
+	PLUS = PRESENT,
+	TREASURE_01 = 1,
+	TREASURE_02 = 2,
+	TREASURE_03 = 3,
+	TREASURE_04 = 4,
+	TREASURE_05 = 5,
+	TREASURE_06 = 6
+}

@@ -1,0 +1,10 @@
+public enum ItemType
+{
+	Easy = 0,
+	Glass = 1,
+	Hammer = 2,
+	Tornado = 3,
+	Finger = 4,
+	Hint = 5,
+	PlusTime = 6
+}

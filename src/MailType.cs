@@ -1,0 +1,17 @@
+public enum MailType
+{
+	Heart = 0,
+	Dia = 1,
+	Coin = 2,
+	Easy = 3,
+	Glass = 4,
+	Hammer = 5,
+	Tornado = 6,
+	Finger = 7,
+	Hint = 8,
+
+	Star = 80,
+	OpenStageReal = 97,
+	OpenStageDark = 98,
+	OpenStage = 99
+}

@@ -1,0 +1,7 @@
+public enum MenuCreateType
+{
+	Init = 0,
+	Next,
+	Retry,
+	Stop
+}

@@ -1,0 +1,6 @@
+public enum SoundBType
+{
+	PS_BGM_01 = 0,
+	PS_BGM_02,
+	PS_BGM_MAX
+}

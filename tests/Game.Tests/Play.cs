@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Runs the game the way the Player does: a clean engine, a fresh data folder, the game's hosts
+	/// pointed at a game server stand-in on this machine.
+	/// </summary>
+	public static class Play
+	{
+		static int serverPort;
+
+		public static void Start(string scene = "Logo", string platform = null, bool server = true)
+		{
+			Environment.SetEnvironmentVariable("PLAYER_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+			Environment.SetEnvironmentVariable("PLAYER_PLATFORM", platform);
+			int port = server ? ServerPort() : FreePort();
+			Environment.SetEnvironmentVariable("PLAYER_HOSTS", $"game-server.example=127.0.0.1:{port},raw.githubusercontent.com=127.0.0.1:{port}");
+			Restart(scene);
+		}
+
+		/// <summary>A new run of the Player on the same data folder.</summary>
+		public static void Restart(string scene = "Logo")
+		{
+			Player.SceneTable.Install();
+			StandIn.Reset();
+			StandIn.LoadScene(scene);
+			StandIn.Step();
+		}
+
+		public static string Command(string line)
+		{
+			StringWriter output = new StringWriter();
+			new Player.Commands(output).Execute(line);
+			return output.ToString();
+		}
+
+		public static string Show()
+		{
+			return Command("show");
+		}
+
+		public static T Find<T>() where T : Component
+		{
+			return StandIn.SceneObjects().SelectMany(o => o.GetComponents<T>()).FirstOrDefault();
+		}
+
+		static int ServerPort()
+		{
+			if (serverPort != 0) return serverPort;
+			serverPort = FreePort();
+			new Thread(() => GameServer.Program.Main(new[] { "--port", serverPort.ToString() })) { IsBackground = true }.Start();
+			for (int i = 0; i < 100; i++)
+			{
+				try { new TcpClient("127.0.0.1", serverPort).Dispose(); break; }
+				catch (SocketException) { Thread.Sleep(50); }
+			}
+			return serverPort;
+		}
+
+		static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+	}
+}
