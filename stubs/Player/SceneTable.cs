@@ -38,17 +38,61 @@ namespace Player
 		/// <summary>How many elements a list or array field holds: "Type.field".</summary>
 		static readonly Dictionary<string, int> Counts = new Dictionary<string, int>
 		{
+			{ "GameBoardManager.stars", 3 }, { "GameBoardManager.starObjs", 3 }, { "GameBoardManager.imgQuests", 2 },
+			{ "CardBoxManager.objCards", 4 }, { "CardBoxManager.spCards", 4 }, { "EffectHammerLine.stars", 2 },
+			{ "MapMainController.mapBgCtrs", 6 }, { "MapIconController.stars", 3 }, { "MapIconController.objStars", 3 },
+			{ "HalloweenMenuController.spBadges", 3 }, { "HalloweenMenuController.imgPlus", 3 }, { "HalloweenMenuController.lbBageNames", 3 },
+			{ "HalloweenMenuController.lbItemCnts", 3 }, { "HalloweenMenuController.objGroups", 4 },
+			{ "GameStartPopup.spStars", 3 }, { "GameStartPopup.spBadges", 3 }, { "GameStartPopup.lbBageNames", 3 },
+			{ "GameStartPopup.imgPlus", 3 }, { "GameStartPopup.lbItemCnts", 3 },
+			{ "GameClearPopup.stars", 3 }, { "GameClearPopup.buttons", 3 }, { "GameResultSuccessPopup.infoStars", 5 },
+			{ "GameItemShopPopup.toggleItems", 7 }, { "GameItemShopPopup.textItemCnts", 7 },
+			{ "ItemShopListItem.spIcons", 4 }, { "ItemShopListItem.lbItemCounts", 4 }, { "ItemShopListItem.imgIcon", 4 }, { "ItemShopListItem.lbItemMoneys", 4 },
+			{ "ItemShopPopup.tabBgs", 3 }, { "ItemShopPopup.tabTitles", 3 }, { "SettingPopup.speeds", 3 },
+			{ "TreasureShopPopup.menus", 6 }, { "TreasureShopPopup.infoStars", 5 }, { "TreasureShopPopup.itemCurInfo", 5 },
+			{ "TreasureShopPopup.itemCurIcon", 5 }, { "TreasureShopPopup.objCurInfos", 5 }, { "TreasureShopPopup.itemTotalInfo", 5 },
+			{ "TreasureShopPopup.itemTotalIcon", 5 }, { "TreasureShopPopup.objTotalInfos", 5 }, { "TreasureShopItem.stars", 5 },
+		};
+
+		/// <summary>List elements that carry their index in a field: "Type.list" -> element field.</summary>
+		static readonly Dictionary<string, string> IndexFields = new Dictionary<string, string>
+		{
+			{ "TreasureShopPopup.menus", "itemIdx" },
+		};
+
+		/// <summary>GameObject fields that point at the object of another component: "Type.field" -> that type.</summary>
+		static readonly Dictionary<string, Type> Owners = new Dictionary<string, Type>
+		{
+			{ "MapMainController.Target", typeof(MenuController) },
+			{ "TreasureShopItem.Target", typeof(TreasureShopPopup) },
+		};
+
+		/// <summary>Components that a GameObject field's object (or each list element) carries: "Type.field".</summary>
+		static readonly Dictionary<string, Type[]> ObjectComponents = new Dictionary<string, Type[]>
+		{
+			{ "GameBoardManager.starObjs[]", new[] { typeof(Animation) } },
 		};
 
 		/// <summary>Fields that hold a prefab: "Type.field" -> prefab path.</summary>
 		static readonly Dictionary<string, string> PrefabFields = new Dictionary<string, string>
 		{
+			{ "GameStartPopup.objRankItem", "Prefabs/Item/RankListItem" },
+			{ "GameClearPopup.objRankItem", "Prefabs/Item/RankListItem" },
+			{ "GameItemShopPopup.objListItem", "Prefabs/Item/ItemShopListItem" },
+			{ "ItemShopPopup.objListItem", "Prefabs/Item/BaseShopListItem" },
+			{ "GameStarShopPopup.objItem", "Prefabs/Item/StarShopListItem" },
+			{ "PresentBoxPopup.objPresent", "Prefabs/Item/PresentListItem" },
+			{ "HalloweenRankPopup.objListItem", "Prefabs/Item/HalloweenRankListItem" },
+			{ "HalloweenRankRwdPopup.objListItem", "Prefabs/Item/HalloweenRankRwdListItem" },
 		};
 
 		/// <summary>Prefab path -> root components, where the last part of the path names no game class.</summary>
 		static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
 		{
-			{ "Prefabs/prefabCard", new[] { typeof(UnityEngine.UI.Image), typeof(CardManager) } },
+			{ "Prefabs/prefabCard", new[] { typeof(UnityEngine.UI.Image), typeof(Animator), typeof(CardManager) } },
+			{ "_Prefabs/Effect/batWait", new[] { typeof(UnityEngine.UI.Image), typeof(BatManager) } },
+			{ "_Prefabs/Effect/hammerStar", new[] { typeof(UnityEngine.UI.Image) } },
+			{ "_Prefabs/Effect/pfTreasure", new[] { typeof(TreasureManager) } },
 			{ "Prefabs/Menu/prefabMapIcon", new[] { typeof(MapIconController) } },
 			{ "Prefabs/prefabMoveCard", new[] { typeof(CardMoveManager) } },
 			{ "_Prefabs/Effect/keyLock", new[] { typeof(EffectKeyLock) } },
@@ -61,6 +105,28 @@ namespace Player
 		static readonly Dictionary<Type, Type[]> Beside = new Dictionary<Type, Type[]>
 		{
 			{ typeof(SoundManager), new[] { typeof(AudioSource) } },
+			{ typeof(CardBoxManager), new[] { typeof(Animator) } },
+			{ typeof(GameGrayInfoPopup), new[] { typeof(Animation) } },
+		};
+
+		/// <summary>Root components that sit under a parent object of this name.</summary>
+		static readonly Dictionary<Type, string> Parents = new Dictionary<Type, string>
+		{
+			{ typeof(CardBoxManager), "BottomPanel" },
+		};
+
+		/// <summary>Sizes of prefab roots that taps must hit.</summary>
+		static readonly Dictionary<string, Vector2> Sizes = new Dictionary<string, Vector2>
+		{
+			{ "Prefabs/prefabCard", new Vector2(52, 66) },
+			{ "_Prefabs/Effect/batWait", new Vector2(80, 80) },
+		};
+
+		/// <summary>Animation events that a trigger plays: trigger -> the methods, in order.</summary>
+		static readonly Dictionary<string, string[]> AnimationEvents = new Dictionary<string, string[]>
+		{
+			{ "aniCardFront", new[] { "aniCardFront1", "aniCardFront2", "aniCardFront3", "aniCardFront4" } },
+			{ "aniCardBack", new[] { "aniCardBack1", "aniCardBack2", "aniCardBack3", "aniCardBack4" } },
 		};
 
 		static readonly Dictionary<Type, Type[]> Below = new Dictionary<Type, Type[]>
@@ -79,6 +145,23 @@ namespace Player
 		{
 			StandIn.SceneBuilder = BuildScene;
 			StandIn.PrefabProvider = BuildPrefab;
+			StandIn.AnimatorTrigger = PlayEvents;
+		}
+
+		static void PlayEvents(Animator animator, string trigger)
+		{
+			string[] events;
+			MonoBehaviour host = animator.GetComponent<MonoBehaviour>();
+			if (AnimationEvents.TryGetValue(trigger, out events) && host != null) host.StartCoroutine(FireEvents(animator.gameObject, events));
+		}
+
+		static IEnumerator FireEvents(GameObject target, string[] events)
+		{
+			foreach (string name in events)
+			{
+				yield return new WaitForSeconds(0.1f);
+				if (target != null) target.SendMessage(name, SendMessageOptions.DontRequireReceiver);
+			}
 		}
 
 		static bool BuildScene(string name)
@@ -91,7 +174,11 @@ namespace Player
 			List<Component> made = new List<Component>();
 			foreach (Type type in roots)
 			{
-				Component component = new GameObject(type.Name).AddComponent(type);
+				GameObject root = new GameObject(type.Name);
+				root.AddComponent<RectTransform>();
+				string parent;
+				if (Parents.TryGetValue(type, out parent)) root.transform.SetParent(new GameObject(parent).transform, false);
+				Component component = root.AddComponent(type);
 				Type[] extra;
 				if (Beside.TryGetValue(type, out extra)) foreach (Type t in extra) component.gameObject.AddComponent(t);
 				if (Below.TryGetValue(type, out extra)) foreach (Type t in extra) Child(component, t.Name).gameObject.AddComponent(t);
@@ -113,11 +200,19 @@ namespace Player
 				types = type != null && typeof(MonoBehaviour).IsAssignableFrom(type) ? new[] { type } : new Type[0];
 			}
 			GameObject root = new GameObject(name);
+			RectTransform rect = root.AddComponent<RectTransform>();
+			Vector2 size;
+			if (Sizes.TryGetValue(path, out size)) rect.sizeDelta = size;
 			string tag;
 			if (Tags.TryGetValue(path, out tag)) root.tag = tag;
 			sceneName = null;
 			Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
 			List<Component> made = types.Select(t => root.AddComponent(t)).ToList();
+			foreach (Type type in types)
+			{
+				Type[] extra;
+				if (Beside.TryGetValue(type, out extra)) foreach (Type t in extra) root.AddComponent(t);
+			}
 			foreach (Component component in made) shared[component.GetType()] = component;
 			foreach (Component component in made) Fill(component, shared, 0);
 			return root;
@@ -147,11 +242,19 @@ namespace Player
 		{
 			string prefab;
 			if (PrefabFields.TryGetValue(key, out prefab)) return Resources.Load(prefab);
-			if (type == typeof(GameObject)) return Child(owner, name).gameObject;
+			Type ownerType;
+			if (Owners.TryGetValue(key, out ownerType)) return shared[ownerType].gameObject;
+			if (type == typeof(GameObject))
+			{
+				GameObject obj = Child(owner, name).gameObject;
+				Type[] components;
+				if (ObjectComponents.TryGetValue(key, out components)) foreach (Type t in components) obj.AddComponent(t);
+				return obj;
+			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				Component found = shared.Values.FirstOrDefault(c => type.IsInstanceOfType(c));
-				if (found != null) return found;
+				if (found != null && (type == typeof(Camera) || type.Assembly == typeof(GameDefine).Assembly)) return found;
 				Transform child = Child(owner, name);
 				if (typeof(Transform).IsAssignableFrom(type)) return child.GetComponent(type) ?? child.gameObject.AddComponent(type);
 				Component made = child.gameObject.AddComponent(type);
@@ -165,7 +268,14 @@ namespace Player
 			int count;
 			Counts.TryGetValue(key, out count);
 			IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
-			for (int i = 0; i < count; i++) list.Add(Make(element, name + i, key + "[]", owner, new Dictionary<Type, Component>(), depth));
+			string indexField;
+			IndexFields.TryGetValue(key, out indexField);
+			for (int i = 0; i < count; i++)
+			{
+				object item = Make(element, name + i, key + "[]", owner, shared, depth);
+				if (indexField != null) item.GetType().GetField(indexField, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(item, i);
+				list.Add(item);
+			}
 			if (!type.IsArray) return list;
 			Array array = Array.CreateInstance(element, count);
 			list.CopyTo(array, 0);
@@ -174,7 +284,8 @@ namespace Player
 
 		static Transform Child(Component owner, string name)
 		{
-			Transform child = new GameObject(name).transform;
+			GameObject obj = new GameObject(name);
+			Transform child = obj.AddComponent<RectTransform>();
 			child.SetParent(owner.transform, false);
 			return child;
 		}
