@@ -32,10 +32,6 @@ public class CardMoveManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		float distance = System.Math.Abs( startPos.x - endPos.x );
-
-		// endPos is set only after distance has been read, so distance measures from the earlier
-		// endPos value.
 		endPos = boxMgr.gameObject.transform.parent.localPosition;
 
 		if (isPresent) {
@@ -61,6 +57,8 @@ public class CardMoveManager : MonoBehaviour {
 				endPos.y -= 110f;
 			}
 		}
+
+		float distance = System.Math.Abs( startPos.x - endPos.x );
 
 		// For long trips the peak sits 60 units short of the target on the start side, so the card
 		// rises and then drops in.

@@ -2040,7 +2040,7 @@ public class GameBoardManager : GameDefine
 			else if (cardMgr.IsSortCard)
 			{
 				--normalCardCnt;
-                if(cardMgr.GemType == GemType.NONE)
+                if(cardMgr.GemType != GemType.NONE)
                 {
 					// The gem type is reset after the move effect is started, so the card returns
 					// without a gem if it is restored.

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Event-mode result: same gem bonus and time score as the main popup, but no present, stars or
-/// stage unlock; it only posts the score and waits for Exit.
+/// stage unlock; it posts the score, then hands over to Target.
 /// </summary>
 public class GameResultSuccessPopup2 : GameDataDefine 
 {
@@ -127,8 +127,7 @@ public class GameResultSuccessPopup2 : GameDataDefine
     }
     
     /// <summary>
-    /// Waits at least 2 s and for the network; it closes nothing, so leaving is only through
-    /// OnClickExit.
+    /// Waits at least 2 s and for the network, then tells Target and closes itself.
     /// </summary>
     IEnumerator DestroyPopup()
     {
@@ -137,6 +136,8 @@ public class GameResultSuccessPopup2 : GameDataDefine
         {
             yield return null;
         }
+        Target.SendMessage("ShowGameResultHalloweenPopup", SendMessageOptions.DontRequireReceiver);
+        PopupManager.Instance.DestoryPopup(gameObject);
     }
 
     private void RequestUpdateStageRank()

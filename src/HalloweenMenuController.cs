@@ -305,6 +305,7 @@ public class HalloweenMenuController : BaseController
         if (this.es < 0f) {
             // 점수집계 대기중입니다.
             PopupManager.Instance.ShowConfirmPopup(TextManager.Instance.GetText(TextTypeEnum.Text_17_10), string.Empty, null);
+            return;
         }
 
         // The lock stops a second tap from starting the heart tween and game twice.
@@ -325,6 +326,11 @@ public class HalloweenMenuController : BaseController
         else {
             PopupManager.Instance.ShowConfirmPopup(TextManager.Instance.GetText(TextTypeEnum.Text_3_10), "OnFunctionBuyHeart", this.gameObject);
         }
+    }
+
+    public void OnFunctionBuyHeart(bool isOk) {
+        if (isOk)
+            PopupManager.Instance.ShowBaseShop(0);
     }
 
     /// <summary>

@@ -238,14 +238,20 @@ public class PopupManager : MonoBehaviour
 		MakePopup<GameResultFailPopup>();
 	}
 
+	/// <summary>
+	/// The info bar lives as long as the manager, across scenes; its own Start hides it until a
+	/// screen calls ShowMyInfo.
+	/// </summary>
+	void Awake()
+	{
+		GameObject obj = Instantiate(Resources.Load("Prefabs/Popup/UserInfoPopup")) as GameObject;
+		obj.name = "UserInfoPopup";
+		DontDestroyOnLoad(obj);
+		userInfo = obj.GetComponent<UserInfoPopup>();
+	}
+
 	public void ShowMyInfo(bool isFull)
 	{
-		if (userInfo == null)
-		{
-			GameObject obj = Instantiate(Resources.Load("Prefabs/Popup/UserInfoPopup")) as GameObject;
-			obj.name = "UserInfoPopup";
-			userInfo = obj.GetComponent<UserInfoPopup>();
-		}
 		userInfo.ShowInfo(isFull);
 	}
 

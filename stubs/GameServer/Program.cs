@@ -8,7 +8,7 @@
 //   --spd on|off        GAME_SERVER_SPD          on     ("ver" spd "Y"/"N": GameDataManager.HalloweenModeYN)
 //   --spd-maps A,B      GAME_SERVER_SPD_MAPS     the Map_H* names in MapData, else H001,H002 (spd/info "map")
 //   --spd-info LINE     GAME_SERVER_SPD_INFO     MapInfo/Map_<first spd map>, else a plain 120 s line
-//   --spd-days D        GAME_SERVER_SPD_DAYS     7      (the event runs from server start for D days)
+//   --spd-days D        GAME_SERVER_SPD_DAYS     7      (the event runs from server start for D days; below 0: ended)
 //   --app-version V     GAME_SERVER_APP_VERSION  1.0.0  ("ver" ios/android; the game compares its digits with
 //                                                Application.version and offers an update when larger)
 //   --data DIR          GAME_SERVER_DATA         stubs/GameServer/Data (found next to GameServer.csproj)

@@ -117,7 +117,7 @@ namespace GameServer
                     User u = NeedUser(q);
                     return new JsonObject { ["up"] = state.SubmitHalloween(u, Int(q["scr"], 0)) ? 1 : 0 };
                 }
-                case "spd/info":                                                                  // HalloweenMenuController: (int)ws, (int)es, (string)info, (string[])map
+                case "spd/info":                                                                  // HalloweenMenuController: (int)ws, (int)es (below 0 once ended), (string)info, (string[])map
                 {
                     string[] ids = SpdMaps();
                     long now = GameState.Now();
@@ -126,7 +126,7 @@ namespace GameServer
                     foreach (string id in ids) maps.Add(id);
                     return new JsonObject
                     {
-                        ["ws"] = (int)Math.Max(0, now - eventStart), ["es"] = (int)Math.Max(0, end - now),
+                        ["ws"] = (int)Math.Max(0, now - eventStart), ["es"] = (int)(end - now),
                         ["info"] = SpdInfo(ids), ["map"] = maps,
                     };
                 }

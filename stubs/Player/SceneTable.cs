@@ -54,6 +54,13 @@ namespace Player
 			{ "TreasureShopPopup.itemTotalIcon", 5 }, { "TreasureShopPopup.objTotalInfos", 5 }, { "TreasureShopItem.stars", 5 },
 		};
 
+		/// <summary>Toggle lists whose onValueChanged the scene wires to a method of the owner, one ToggleGroup a list: "Type.list" -> method ({0} = index + 1).</summary>
+		static readonly Dictionary<string, string> ToggleMethods = new Dictionary<string, string>
+		{
+			{ "ItemShopPopup.tabBgs", "OnEventChageToggle" }, { "GameItemShopPopup.toggleItems", "OnEventChangeTogle" },
+			{ "SettingPopup.speeds", "OnValueChangeToggle{0}" },
+		};
+
 		/// <summary>List elements that carry their index in a field: "Type.list" -> element field.</summary>
 		static readonly Dictionary<string, string> IndexFields = new Dictionary<string, string>
 		{
@@ -65,6 +72,13 @@ namespace Player
 		{
 			{ "MapMainController.Target", typeof(MenuController) },
 			{ "TreasureShopItem.Target", typeof(TreasureShopPopup) },
+		};
+
+		/// <summary>Fields whose object sits under the object of another field of the same component: "Type.field" -> that field.</summary>
+		static readonly Dictionary<string, string> Holders = new Dictionary<string, string>
+		{
+			{ "UserInfoPopup.objHeart", "objContainer" }, { "UserInfoPopup.lbDiaCnt", "objContainer" }, { "UserInfoPopup.lbGoldCnt", "objContainer" },
+			{ "UserInfoPopup.lbHeartCnt", "objHeart" }, { "UserInfoPopup.labHeartHelp", "objHeart" },
 		};
 
 		/// <summary>Components that a GameObject field's object (or each list element) carries: "Type.field".</summary>
@@ -169,6 +183,8 @@ namespace Player
 			Type[] roots;
 			if (!Scenes.TryGetValue(name, out roots)) return false;
 			sceneName = name;
+			// The project folder where a desktop build keeps downloaded maps (MapDataManager).
+			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.dataPath, "ServerMap"));
 			Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
 			shared[typeof(Camera)] = new GameObject("Main Camera").AddComponent<Camera>();
 			List<Component> made = new List<Component>();
@@ -246,7 +262,7 @@ namespace Player
 			if (Owners.TryGetValue(key, out ownerType)) return shared[ownerType].gameObject;
 			if (type == typeof(GameObject))
 			{
-				GameObject obj = Child(owner, name).gameObject;
+				GameObject obj = Child(owner, name, key).gameObject;
 				Type[] components;
 				if (ObjectComponents.TryGetValue(key, out components)) foreach (Type t in components) obj.AddComponent(t);
 				return obj;
@@ -255,7 +271,7 @@ namespace Player
 			{
 				Component found = shared.Values.FirstOrDefault(c => type.IsInstanceOfType(c));
 				if (found != null && (type == typeof(Camera) || type.Assembly == typeof(GameDefine).Assembly)) return found;
-				Transform child = Child(owner, name);
+				Transform child = Child(owner, name, key);
 				if (typeof(Transform).IsAssignableFrom(type)) return child.GetComponent(type) ?? child.gameObject.AddComponent(type);
 				Component made = child.gameObject.AddComponent(type);
 				if (depth < 3) Fill(made, shared, depth + 1);
@@ -276,17 +292,36 @@ namespace Player
 				if (indexField != null) item.GetType().GetField(indexField, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(item, i);
 				list.Add(item);
 			}
+			string toggleMethod;
+			if (ToggleMethods.TryGetValue(key, out toggleMethod)) WireToggles(list, owner, toggleMethod, name);
 			if (!type.IsArray) return list;
 			Array array = Array.CreateInstance(element, count);
 			list.CopyTo(array, 0);
 			return array;
 		}
 
-		static Transform Child(Component owner, string name)
+		static void WireToggles(IList toggles, Component owner, string method, string name)
+		{
+			UnityEngine.UI.ToggleGroup group = Child(owner, name + "Group").gameObject.AddComponent<UnityEngine.UI.ToggleGroup>();
+			for (int i = 0; i < toggles.Count; i++)
+			{
+				UnityEngine.UI.Toggle toggle = (UnityEngine.UI.Toggle)toggles[i];
+				toggle.group = group;
+				ToggleWire wire = toggle.gameObject.AddComponent<ToggleWire>();
+				wire.target = (MonoBehaviour)owner;
+				wire.method = string.Format(method, i + 1);
+				wire.index = i;
+				toggle.onValueChanged.AddListener(wire.Fire);
+			}
+		}
+
+		static Transform Child(Component owner, string name, string key = null)
 		{
 			GameObject obj = new GameObject(name);
 			Transform child = obj.AddComponent<RectTransform>();
-			child.SetParent(owner.transform, false);
+			string holder;
+			GameObject parent = key != null && Holders.TryGetValue(key, out holder) ? owner.GetType().GetField(holder).GetValue(owner) as GameObject : null;
+			child.SetParent(parent != null ? parent.transform : owner.transform, false);
 			return child;
 		}
 

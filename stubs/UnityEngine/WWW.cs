@@ -31,7 +31,9 @@ namespace UnityEngine
         {
             m_Url = url;
             var hdrs = headers != null ? new Dictionary<string, string>(headers) : new Dictionary<string, string>();
-            m_Task = Task.Run(() => Run(url, postData, hdrs));
+            // A local file is read at once (Run does not await for "file://"), so it is ready in the same frame.
+            bool local = url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase);
+            m_Task = local ? Run(url, postData, hdrs) : Task.Run(() => Run(url, postData, hdrs));
             lock (s_Pending) s_Pending.Add(m_Task);
         }
 

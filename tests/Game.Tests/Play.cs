@@ -17,13 +17,14 @@ namespace Game.Tests
 	/// </summary>
 	public static class Play
 	{
-		static int serverPort;
+		static readonly System.Collections.Generic.Dictionary<string, int> servers = new System.Collections.Generic.Dictionary<string, int>();
 
-		public static void Start(string scene = "Logo", string platform = null, bool server = true)
+		/// <summary>A clean player; with server, the game's hosts go to a server stand-in started with serverArgs.</summary>
+		public static void Start(string scene = "Logo", string platform = null, bool server = true, string serverArgs = "")
 		{
 			Environment.SetEnvironmentVariable("PLAYER_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
 			Environment.SetEnvironmentVariable("PLAYER_PLATFORM", platform);
-			int port = server ? ServerPort() : FreePort();
+			int port = server ? ServerPort(serverArgs) : FreePort();
 			Environment.SetEnvironmentVariable("PLAYER_HOSTS", $"game-server.example=127.0.0.1:{port},raw.githubusercontent.com=127.0.0.1:{port}");
 			Restart(scene);
 		}
@@ -31,6 +32,7 @@ namespace Game.Tests
 		/// <summary>A new run of the Player on the same data folder.</summary>
 		public static void Restart(string scene = "Logo")
 		{
+			StandIn.ResourcesRoot = Path.Combine(Root(), "Resources");
 			Player.SceneTable.Install();
 			StandIn.Reset();
 			StandIn.LoadScene(scene);
@@ -54,17 +56,27 @@ namespace Game.Tests
 			return StandIn.SceneObjects().SelectMany(o => o.GetComponents<T>()).FirstOrDefault();
 		}
 
-		static int ServerPort()
+		static int ServerPort(string serverArgs)
 		{
-			if (serverPort != 0) return serverPort;
+			int serverPort;
+			if (servers.TryGetValue(serverArgs, out serverPort)) return serverPort;
 			serverPort = FreePort();
-			new Thread(() => GameServer.Program.Main(new[] { "--port", serverPort.ToString() })) { IsBackground = true }.Start();
+			servers[serverArgs] = serverPort;
+			string[] args = ("--port " + serverPort + " " + serverArgs).Split(' ', StringSplitOptions.RemoveEmptyEntries)
+				.Concat(new[] { "--resources", Path.Combine(Root(), "Resources"), "--data", Path.Combine(Root(), "stubs", "GameServer", "Data") }).ToArray();
+			new Thread(() => GameServer.Program.Main(args)) { IsBackground = true }.Start();
 			for (int i = 0; i < 100; i++)
 			{
 				try { new TcpClient("127.0.0.1", serverPort).Dispose(); break; }
 				catch (SocketException) { Thread.Sleep(50); }
 			}
 			return serverPort;
+		}
+
+		/// <summary>The repository's folder, found from this file's own path.</summary>
+		static string Root([System.Runtime.CompilerServices.CallerFilePath] string file = "")
+		{
+			return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
 		}
 
 		static int FreePort()

@@ -1,0 +1,126 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The title's test button (server "ver" mode "test"), the server test menu, and the battle screens.</summary>
+	public class TestMenuTests
+	{
+		/// <summary>The title with the server stand-in in "test" mode, then the test button.</summary>
+		static void ToTestMenu()
+		{
+			Play.Start(serverArgs: "--mode test");
+			StandIn.Run(6f);
+			Assert.Contains("shown MainController.objButtonTest", Play.Show());
+			Play.Command("click BtnTestServer");
+			StandIn.Run(0.5f);
+		}
+
+		static void StartStage()
+		{
+			ToTestMenu();
+			Play.Command("click BtnStartGame");
+			StandIn.Run(2f);
+			Play.Command("click OnClickBtnOk");
+			Play.Command("click OnClickBtnStart");
+			StandIn.Run(5f);
+		}
+
+		[Fact]
+		public void TestButtonOpensTheServerTestMenu()
+		{
+			ToTestMenu();
+			Assert.Equal("TestMenuServer", StandIn.ActiveSceneName);
+			Assert.Contains("textMapIdx: 1", Play.Show());
+		}
+
+		[Theory]
+		[InlineData("BtnUp_10 BtnUp_1", "12")]
+		[InlineData("BtnUp_100 BtnDown_10", "91")]
+		[InlineData("BtnUp_1 BtnDown_100", "1")]
+		public void MapNumberButtons(string clicks, string shown)
+		{
+			ToTestMenu();
+			foreach (string click in clicks.Split(' ')) Play.Command("click " + click);
+			Assert.Contains("textMapIdx: " + shown, Play.Show());
+		}
+
+		[Fact]
+		public void StartGameFetchesTheTestMapThenOpensTheStartPopup()
+		{
+			ToTestMenu();
+			Play.Command("click BtnUp_1");
+			Play.Command("click BtnStartGame");
+			StandIn.Run(2f);
+			string screen = Play.Show();
+			Assert.Contains("popup: GameStartPopup", screen);
+			Assert.Contains("textTitle: Stage 2", screen);
+			Assert.Equal(GamePlayMode.TestServerMode, GameDataManager.Instance.GamePlayMode);
+			Assert.Equal(1, GameDataManager.Instance.MapIdx);
+			Assert.Equal(3600, GameDataManager.Instance.NetMapData.Length);
+		}
+
+		[Fact]
+		public void AMissingTestMapShowsTheError()
+		{
+			ToTestMenu();
+			Play.Command("click BtnUp_100");
+			Play.Command("click BtnStartGame");
+			StandIn.Run(2f);
+			string screen = Play.Show();
+			Assert.DoesNotContain("popup:", screen);
+			Assert.Contains("textErrorMsg: 404", screen);
+		}
+
+		[Fact]
+		public void AStageStartsFromTheTestMenu()
+		{
+			StartStage();
+			Assert.Equal("Game", StandIn.ActiveSceneName);
+			Assert.Contains("card Card_", Play.Show());
+		}
+
+		[Theory]
+		[InlineData("pause")]
+		[InlineData("clear")]
+		[InlineData("fail")]
+		public void TestStageExitsReturnToTheMenu(string exit)
+		{
+			StartStage();
+			if (exit == "pause") Play.Command("click BtnPause");
+			if (exit == "clear") Play.Find<GameBoardManager>().ShowGameResultPopup();
+			if (exit == "fail") Play.Find<GameBoardManager>().ShowGameOver();
+			StandIn.Step();
+			Play.Command("click OnClickBtnExit");
+			StandIn.Run(1f);
+			Assert.Equal("Menu", StandIn.ActiveSceneName);
+		}
+
+		[Fact]
+		public void BattleButtonOnlyShowsItsInfo()
+		{
+			Play.Start();
+			StandIn.Run(6f);
+			Play.Command("click BtnStartGame");
+			StandIn.Run(3f);
+			Play.Command("click OnClickBattle");
+			StandIn.Run(1f);
+			Assert.Contains("popup: GameBattleInfoPopup", Play.Show());
+			Assert.Equal("Menu", StandIn.ActiveSceneName);
+			Assert.NotEqual(GamePlayMode.BattleMode, GameDataManager.Instance.GamePlayMode);
+		}
+
+		[Fact]
+		public void BattleModeTipLoadsTheBattleGame()
+		{
+			Play.Start("Main");
+			GameDataManager.Instance.GamePlayMode = GamePlayMode.BattleMode;
+			GameDataManager.Instance.SetMapInfoData(MapDataManager.Instance.LoadMapInfoData(0));
+			StandIn.LoadScene("GameTip");
+			StandIn.Run(3f);
+			Assert.Equal("BattleGame", StandIn.ActiveSceneName);
+			Assert.NotNull(Play.Find<BattleModeController>());
+			Assert.Contains("card Card_", Play.Show());
+		}
+	}
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The public utility calls nothing in this version uses yet, grouped by class.</summary>
+	public class UtilityTests
+	{
+		// csMoneyUtil: decimal strings of any length.
+		[Theory]
+		[InlineData("123", "9", "132")]
+		[InlineData("5", "12345", "12350")]
+		[InlineData("999", "1", "1000")]
+		public void MoneyPlus(string a, string b, string sum) => Assert.Equal(sum, csMoneyUtil.PlusMoney(a, b));
+
+		[Theory]
+		[InlineData("100", "1", "99")]
+		[InlineData("1", "100", "-99")]
+		[InlineData("42", "42", "0")]
+		public void MoneyMinus(string a, string b, string diff) => Assert.Equal(diff, csMoneyUtil.MinusMoney(a, b));
+
+		[Theory]
+		[InlineData("12", "12", "144")]
+		[InlineData("999", "99", "98901")]
+		[InlineData("7", "0", "0")]
+		public void MoneyMultiply(string a, string b, string product) => Assert.Equal(product, csMoneyUtil.MultiplyMoney(a, b));
+
+		[Theory]
+		[InlineData("5", "3", 1)]
+		[InlineData("3", "50", -1)]
+		[InlineData("7", "7", 0)]
+		public void MoneyCompare(string a, string b, int order) => Assert.Equal(order, csMoneyUtil.CompareMoney(a, b));
+
+		[Theory]
+		[InlineData("1234567", "1,234,567")]
+		[InlineData("123456", "123,456")]
+		[InlineData("-1234", "-1,234")]
+		[InlineData("", "0")]
+		public void MoneyNumberFormat(string money, string shown) => Assert.Equal(shown, csMoneyUtil.GetNumberFormat(money));
+
+		[Theory]
+		[InlineData("00120", "120")]
+		[InlineData("5", "5")]
+		[InlineData("000", "0")]
+		public void MoneyRemoveZero(string money, string left) => Assert.Equal(left, csMoneyUtil.RemoveZeroNum(money));
+
+		// csHangleMix: separate jamo joined into syllables.
+		[Theory]
+		[InlineData("ㅎㅏㄴㄱㅡㄹ", "한글")]
+		[InlineData("ㄱㅗㅏㅇㄷㅏㄹㄱ", "광닭")]
+		[InlineData("ㄱㅏㄴㅏ a", "가나 a")]
+		public void HangleMix(string jamo, string text) => Assert.Equal(text, csHangleMix.GetHangleMix(jamo));
+
+		// csTimeUtil
+		[Theory]
+		[InlineData(30, "30 초")]
+		[InlineData(7200, "2 시간")]
+		[InlineData(3 * 86400, "3 일")]
+		[InlineData(-5, "1 초")]
+		public void TimeStr(int seconds, string text) => Assert.Equal(text, csTimeUtil.GetStrTime(seconds));
+
+		[Theory]
+		[InlineData(2 * 86400 + 100, "2 Day")]
+		[InlineData(3 * 3600 + 5 * 60 + 30, "3 Hor 5 Min")]
+		[InlineData(-10, "Time Over")]
+		public void TimeRemain(int fromNow, string text)
+		{
+			long end = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + fromNow;
+			Assert.Equal(text, csTimeUtil.GetRemainTime(end.ToString()));
+		}
+
+		[Fact]
+		public void TimeNowAndDates()
+		{
+			Assert.InRange(csTimeUtil.GetCurrentTime() - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), -1, 1);
+			Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), csTimeUtil.NowYMD());
+			Assert.Equal(DateTimeOffset.FromUnixTimeSeconds(1574090787).ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss"), csTimeUtil.GetTimeYMD());
+		}
+
+		// csSecurityUtils
+		[Theory]
+		[InlineData("hello")]
+		[InlineData("{\"id\":\"한글\"}")]
+		[InlineData("")]
+		public void SecurityRoundTrip(string text)
+		{
+			string sealedText = csSecurityUtils.Encrypt(text);
+			Assert.NotEqual(text, sealedText);
+			Assert.Equal(text, csSecurityUtils.Decrypt(sealedText));
+		}
+
+		// csMath: getAllSum adds start, start+1, ... start+cnt (CardManager's draw order rests on it).
+		[Theory]
+		[InlineData(1, 3, 10)]
+		[InlineData(0, 4, 10)]
+		[InlineData(5, 0, 5)]
+		public void MathAllSum(int start, int cnt, int sum) => Assert.Equal(sum, csMath.getAllSum(start, cnt));
+
+		[Fact]
+		public void MathDistance() => Assert.Equal(5f, csMath.getDistance(new Vector3(1, 1, 0), new Vector3(4, 5, 0)), 4);
+
+		// csRandom: 0 up to max - 1.
+		[Theory]
+		[InlineData(1)]
+		[InlineData(10)]
+		public void RandomStaysBelowMax(int max)
+		{
+			int[] values = Enumerable.Range(0, 500).Select(_ => csRandom.getRandom(max)).ToArray();
+			Assert.Equal(Enumerable.Range(0, max), values.Distinct().OrderBy(v => v));
+		}
+
+		// csColors
+		[Fact]
+		public void Colors()
+		{
+			Assert.Equal(new Color(1, 0, 0, 1), csColors.setColor(1, 0, 0));
+			Assert.Equal(new Color(0, 1, 0, 0), csColors.setColor(0, 1, 0, 0));
+			Assert.Equal(new Color(1, 128 / 255f, 0, 1), csColors.setColorRGB(255, 128, 0));
+			Assert.Equal(new Color(1, 128 / 255f, 0, 0.2f), csColors.setColorRGBA(255, 128, 0, 51));
+			Assert.Equal(new Color(1, 128 / 255f, 0, 1), csColors.setColorHexRGB(0xFF8000));
+			Assert.Equal(new Color(1, 128 / 255f, 0, 0.2f), csColors.setColorHexRGBA(0xFF800033));
+		}
+	}
+}
