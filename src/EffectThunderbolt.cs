@@ -1,27 +1,6 @@
-using UnityEngine;
-using System.Collections;
-
 /// <summary>
-/// Plays on the card, then hands the card to Target's FinishEffectMissile and removes itself.
+/// The lightning striking its card (see EffectOnCard).
 /// </summary>
-public class EffectThunderbolt : MonoBehaviour
+public class EffectThunderbolt : EffectOnCard
 {
-	[HideInInspector] public GameObject Target;
-	[HideInInspector] public CardManager cardMgr;
-
-	void Start()
-	{
-		StartCoroutine(Play());
-	}
-
-	IEnumerator Play()
-	{
-		yield return new WaitForSeconds(0.5f);
-
-		if (Target != null)
-		{
-			Target.SendMessage("FinishEffectMissile", cardMgr);
-		}
-		Destroy(gameObject);
-	}
 }
