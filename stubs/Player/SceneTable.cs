@@ -81,6 +81,12 @@ namespace Player
 			{ "UserInfoPopup.lbHeartCnt", "objHeart" }, { "UserInfoPopup.labHeartHelp", "objHeart" },
 		};
 
+		/// <summary>GameObject fields whose object the saved scene keeps hidden until the code shows it.</summary>
+		static readonly HashSet<string> Hidden = new HashSet<string>
+		{
+			"MainController.objButtonTest", "GameItemManager.objPressed",
+		};
+
 		/// <summary>Components that a GameObject field's object (or each list element) carries: "Type.field".</summary>
 		static readonly Dictionary<string, Type[]> ObjectComponents = new Dictionary<string, Type[]>
 		{
@@ -265,6 +271,7 @@ namespace Player
 				GameObject obj = Child(owner, name, key).gameObject;
 				Type[] components;
 				if (ObjectComponents.TryGetValue(key, out components)) foreach (Type t in components) obj.AddComponent(t);
+				if (Hidden.Contains(key)) obj.SetActive(false);
 				return obj;
 			}
 			if (typeof(Component).IsAssignableFrom(type))
