@@ -27,21 +27,13 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        Home = 278, End = 279, Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
+        None = 0, Escape = 27,
     }
 
     /// <summary>Fed by StandIn.PressPointer/ReleasePointer/PressKey: one queued edge is taken per frame.</summary>
@@ -74,7 +66,7 @@ namespace UnityEngine
                 else if (s_Held) { s_Held = false; s_Up = true; }
             }
             if (mobile && (s_Down || s_Up || s_Held))
-                s_Touches = new[] { new Touch { fingerId = 0, position = s_MousePos, tapCount = 1, deltaTime = Time.deltaTime,
+                s_Touches = new[] { new Touch { position = s_MousePos,
                     phase = s_Down ? TouchPhase.Began : s_Up ? TouchPhase.Ended : TouchPhase.Stationary } };
             else s_Touches = new Touch[0];
             if (s_KeyQueue.Count > 0)
