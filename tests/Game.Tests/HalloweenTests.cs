@@ -12,19 +12,10 @@ namespace Game.Tests
 	public class HalloweenTests
 	{
 		/// <summary>Title, Start, the Menu with the Halloween offer closed.</summary>
-		static void ToMenu(string serverArgs = "")
-		{
-			Play.Start(serverArgs: serverArgs);
-			StandIn.Run(6f);
-			Play.Command("click BtnStartGame");
-			StandIn.Run(2f);
-			Play.Command("click OnClickCancel");
-		}
-
 		/// <summary>The Menu's Halloween button, through the clouds.</summary>
 		static void ToEventMenu(string serverArgs = "")
 		{
-			ToMenu(serverArgs);
+			Play.ToMenu(serverArgs);
 			Play.Command("click OnClickHalloween");
 			StandIn.Run(1.5f);
 		}
@@ -32,14 +23,7 @@ namespace Game.Tests
 		static void ToEventGame()
 		{
 			ToEventMenu();
-			Run("click OnClickStart", 6f);
-		}
-
-		static string Run(string command, float seconds = 1f)
-		{
-			Play.Command(command);
-			StandIn.Run(seconds);
-			return Play.Show();
+			Play.Run("click OnClickStart", 6f);
 		}
 
 		/// <summary>Taps the first two live cards of the same number.</summary>
@@ -54,18 +38,18 @@ namespace Game.Tests
 		[Fact]
 		public void MenuReachesTheEventMenuThroughTheCloudsAndBack()
 		{
-			ToMenu();
+			Play.ToMenu();
 			Play.Command("click OnClickHalloween");
 			StandIn.Run(0.2f);
 			Assert.Contains(StandIn.SceneObjects(), o => o.name == "CloudScreen");
-			string screen = Run("wait 1");
+			string screen = Play.Run("wait 1");
 			Assert.Contains("scene: HalloweenMenu", screen);
 			Assert.DoesNotContain(StandIn.SceneObjects(), o => o.name == "CloudScreen");
 			Assert.Contains("textWaitTime: Ends in 6d 23h", screen);
 			Assert.Contains("HalloweenMenuController/textMyRank: --", screen);
 			Assert.Equal(new[] { "H001", "H002", "H003" }, GameDataManager.Instance.MapIds);
 			Assert.Equal(3, GameDataManager.Instance.GameMapInfo.MaxGameCnt);
-			Assert.Contains("scene: Menu", Run("click OnClickBack", 1.5f));
+			Assert.Contains("scene: Menu", Play.Run("click OnClickBack", 1.5f));
 		}
 
 		[Theory]
@@ -75,7 +59,7 @@ namespace Game.Tests
 		public void BoostsToggleWhenOwnedElseOpenTheShop(string button, string shown)
 		{
 			ToEventMenu();
-			Assert.Contains(shown, Run("click " + button, 0.2f));
+			Assert.Contains(shown, Play.Run("click " + button, 0.2f));
 		}
 
 		[Fact]
@@ -83,8 +67,8 @@ namespace Game.Tests
 		{
 			ToEventMenu();
 			Play.Command("click OnClickBtnEasyMode");
-			Assert.Contains("scene: HalloweenMenu", Run("click OnClickStart", 0.3f));
-			string screen = Run("wait 6");
+			Assert.Contains("scene: HalloweenMenu", Play.Run("click OnClickStart", 0.3f));
+			string screen = Play.Run("wait 6");
 			Assert.Contains("scene: HalloweenGame", screen);
 			Assert.Contains("labelRemainCardCnt: x 24", screen);
 			Assert.Equal(4, GameDataManager.Instance.HeartCount);
@@ -96,8 +80,8 @@ namespace Game.Tests
 		{
 			ToEventMenu();
 			GameDataManager.Instance.HeartCount = 0;
-			Assert.Contains("ConfirmPopup/textContent: You have no hearts left.", Run("click OnClickStart"));
-			string screen = Run("click OnClickBtnOk");
+			Assert.Contains("ConfirmPopup/textContent: You have no hearts left.", Play.Run("click OnClickStart"));
+			string screen = Play.Run("click OnClickBtnOk");
 			Assert.Contains("popup: ItemShopPopup", screen);
 			Assert.Contains("toggle ItemShopPopup/tabBgs0: on", screen);
 			Assert.Contains("scene: HalloweenMenu", screen);
@@ -111,7 +95,7 @@ namespace Game.Tests
 			ToEventMenu(server);
 			StandIn.Run(wait);
 			Assert.Contains("textWaitTime: The event has ended. Scores are being counted.", Play.Show());
-			string screen = Run("click OnClickStart", 6f);
+			string screen = Play.Run("click OnClickStart", 6f);
 			Assert.Contains("ConfirmPopup/textContent: The event has ended.", screen);
 			Assert.Contains("scene: HalloweenMenu", screen);
 			Assert.Equal(5, GameDataManager.Instance.HeartCount);
@@ -134,10 +118,10 @@ namespace Game.Tests
 			TapPair();
 			StandIn.Run(125f);
 			Assert.Contains("popup: GameLastChanceTimePopup", Play.Show());
-			string screen = Run("click OnClickBtnExit");
+			string screen = Play.Run("click OnClickBtnExit");
 			Assert.Contains("GameResultSuccessPopup2/textMyScore: 20", screen);
-			Assert.Contains("popup: GameClearPopup2", Run("wait 2"));
-			screen = Run("click OnClickBtnExit", 1.5f);
+			Assert.Contains("popup: GameClearPopup2", Play.Run("wait 2"));
+			screen = Play.Run("click OnClickBtnExit", 1.5f);
 			Assert.Contains("scene: HalloweenMenu", screen);
 			Assert.Contains("HalloweenMenuController/textMyRank: 4", screen);
 			Assert.Contains("HalloweenMenuController/textMyScore: 20", screen);
@@ -150,7 +134,7 @@ namespace Game.Tests
 			StandIn.Run(122f);
 			Play.Command("click OnClickBtnUseTime15");
 			Assert.Equal(5, GameDataManager.Instance.DiaCount);
-			string screen = Run("wait 16");
+			string screen = Play.Run("wait 16");
 			Assert.Contains("popup: GameResultSuccessPopup2", screen);
 			Assert.DoesNotContain("GameLastChanceTimePopup", screen);
 		}
@@ -160,7 +144,7 @@ namespace Game.Tests
 		{
 			ToEventGame();
 			PopupManager.Instance.ShowGameLastChanceHammer(Play.Find<GameBoardManager>().gameObject);
-			Assert.Contains("scene: HalloweenMenu", Run("click OnClickBtnExit", 1.5f));
+			Assert.Contains("scene: HalloweenMenu", Play.Run("click OnClickBtnExit", 1.5f));
 		}
 
 		[Theory]
@@ -212,11 +196,11 @@ namespace Game.Tests
 		public void RankPopupListsTheEventRanksAndItsRewards()
 		{
 			ToEventMenu();
-			string screen = Run("click OnClickRankPopup");
+			string screen = Play.Run("click OnClickRankPopup");
 			Assert.Contains("RankItem_0/textNick: Ghost1", screen);
 			Assert.Contains("RankItem_2/textScore: 1500", screen);
 			Assert.Contains("HalloweenRankPopup/textMyRank: --", screen);
-			screen = Run("click OnClickHalloweenRnakRewardPopup");
+			screen = Play.Run("click OnClickHalloweenRnakRewardPopup");
 			Assert.Contains("popup: HalloweenRankRwdPopup", screen);
 			Assert.Contains("RankItem_3/textRank: 4~10", screen);
 			Assert.Contains("RankItem_4/textItem: Coin", screen);

@@ -51,6 +51,24 @@ namespace Game.Tests
 			return Command("show");
 		}
 
+		/// <summary>A command, then seconds of game time; the screen after.</summary>
+		public static string Run(string command, float seconds = 1f)
+		{
+			Command(command);
+			StandIn.Run(seconds);
+			return Show();
+		}
+
+		/// <summary>A clean player from the title to the map; close names the button that closes the event offer.</summary>
+		public static void ToMenu(string serverArgs = "", string close = "OnClickCancel")
+		{
+			Start(serverArgs: serverArgs);
+			StandIn.Run(6f);
+			Command("click BtnStartGame");
+			StandIn.Run(2f);
+			if (close != null) Command("click " + close);
+		}
+
 		public static T Find<T>() where T : Component
 		{
 			return StandIn.SceneObjects().SelectMany(o => o.GetComponents<T>()).FirstOrDefault();
