@@ -744,6 +744,7 @@ public class GameBoardManager : GameDefine
         initAllItem(-1);
         hammerLine.IsShow = false;
         gameItem1.ItemPressed = false;
+        isHammerUseDia = false;
         DestroyHammer(cardMgr);
     }
 
@@ -2047,7 +2048,7 @@ public class GameBoardManager : GameDefine
 					GameEffectManager.Instance.MoveCard(cardMgr, boxMgr, this);
                     cardMgr.GemType = GemType.NONE;
 				}
-                if(cardMgr.IsNormalCard && cardMgr.IsGoldMode == false)
+                if((cardMgr.IsNormalCard || cardMgr.IsQuestionCard) && cardMgr.IsGoldMode == false)
                 {
 					GameEffectManager.Instance.MoveCard(cardMgr, boxMgr, this);
 					boxMgr.AddCardManager(cardMgr);

@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The pairs that can be taken now, found again after every move; the hint item shows the first.
+/// The pairs that can be taken now, found again after every move; the hint item shows the first
+/// pair (a lone gold card has no partner to show).
 /// </summary>
 public class GameHintManager : MonoBehaviour
 {
@@ -30,6 +31,6 @@ public class GameHintManager : MonoBehaviour
 
 	public HintData UseHintItem()
 	{
-		return hints.Count > 0 ? hints[0] : null;
+		return hints.Find(hint => hint.HintIdx2 >= 0);
 	}
 }

@@ -231,9 +231,9 @@ public class GameResultSuccessPopup : GameDataDefine
 
         GameDataManager.Instance.GameScroe += GameDataManager.Instance.BonusScore;
 
-        // Each whole second left adds 10 points, e.g. 12.7 s adds 120; time is truncated before
-        // scoring.
-        int remainTime = (int)GameDataManager.Instance.PlayTime;
+        // On a timed stage each whole second left adds 10 points, e.g. 12.7 s adds 120; time is
+        // truncated before scoring.
+        int remainTime = GameDataManager.Instance.IsTimerMode ? (int)GameDataManager.Instance.PlayTime : 0;
         csDebug.e("remainTime : " + remainTime );
         if (remainTime > 0)
         {

@@ -286,6 +286,36 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheHintItemMarksAPairWhenALoneGoldCardComesFirst()
+		{
+			Enter(0);
+			CardOf("Card_0_042").IsGoldMode = true;
+			// Arming and disarming the hammer finds the hints again.
+			Play.Command("click BtnItemBomb");
+			Play.Command("click BtnItemBomb");
+			Assert.Equal(-1, Hints()[0].HintIdx2);
+			Play.Command("click BtnItemWing");
+			List<Card> hinted = Cards().Values.Where(c => c.Flags == "hint").ToList();
+			Assert.Equal(2, hinted.Count);
+			Assert.Equal(hinted[0].Num, hinted[1].Num);
+		}
+
+		[Fact]
+		public void AFreeHammerAfterABoughtOneIsNotRefunded()
+		{
+			Enter(1);
+			Play.Command("click BtnItemBomb");
+			Tap("Card_0_197");
+			StandIn.Run(1.5f);
+			Tap("Card_0_074", "Card_0_077");
+			StandIn.Run(0.1f);
+			Assert.True(Board.gameItem1.ItemPressed);
+			Play.Command("click BtnItemBomb");
+			Assert.Contains("gameItem1/textCount: 4", Play.Show());
+			Assert.Equal(4, GameDataManager.Instance.GetItemCnt(ItemType.Hammer));
+		}
+
+		[Fact]
 		public void UndoFromTheCardBoxTakesBackTheLastPair()
 		{
 			Enter(0);
@@ -298,6 +328,25 @@ namespace Game.Tests
 			Assert.Contains("labelScore: 0", screen);
 			Assert.Contains("labelRemainCardCnt: x 24", screen);
 			Assert.Contains("CardBoxManager/textCount: 0", screen);
+		}
+
+		[Fact]
+		public void UndoAfterAQuestionCardPairTakesBackThatPair()
+		{
+			Enter(1);
+			CardOf("Card_0_188").CardNum = CardOf("Card_0_192").CardNum = 998;
+			CardOf("Card_0_251").CardNum = CardOf("Card_0_257").CardNum = 999;
+			Tap("Card_0_188", "Card_0_192");
+			StandIn.Run(2f);
+			Tap("Card_0_251");
+			StandIn.Run(1.5f);
+			Tap("Card_0_257");
+			Assert.Contains("CardBoxManager/textCount: 2", Wait(2f));
+			Play.Command("click OnClickBtnRestore");
+			Dictionary<string, Card> cards = Cards(Wait(4f));
+			Assert.Equal("face-down", cards["Card_0_251"].Flags);
+			Assert.True(cards.ContainsKey("Card_0_257"));
+			Assert.False(cards.ContainsKey("Card_0_188") || cards.ContainsKey("Card_0_192"));
 		}
 
 		[Fact]
@@ -476,6 +525,19 @@ namespace Game.Tests
 			Assert.Equal(stars, GameDataManager.Instance.getStar(0));
 			Assert.Equal(1, GameDataManager.Instance.getTreasureCount(0));
 			Assert.Equal(9, GameDataManager.Instance.GetItemCnt(ItemType.Hint));
+		}
+
+		[Fact]
+		public void AStageWithoutATimerGetsNoTimeBonusFromAnEarlierTimedStage()
+		{
+			Enter(3);
+			Play.Command("click BtnPause");
+			Play.Command("click OnClickBtnExit");
+			foreach (string line in new[] { "wait 2", "click StartGame 0", "wait 1", "click OnClickBtnOk", "click OnClickBtnStart", "wait 6" }) Play.Command(line);
+			ClearByGold();
+			string score = Regex.Match(Wait(4f), "GameBoardManager/labelScore: (\\d+)").Groups[1].Value;
+			Play.Command("click OnClickBtnRecvPresent");
+			Assert.Contains("GameClearPopup/labelScore: " + score + "\n", Wait(2f));
 		}
 
 		[Theory]
