@@ -221,7 +221,8 @@ public class GameController : BaseController
 
 	bool loadMapData(int subIdx)
 	{
-		byte[] mapData = MapDataManager.Instance.LoadMapData (GameDataManager.Instance.MapIdx, subIdx, GameDataManager.Instance.GameMapInfo.MaxGameCnt);
+		// The server test menu plays the layout it downloaded.
+		byte[] mapData = GameDataManager.Instance.GamePlayMode == GamePlayMode.TestServerMode ? GameDataManager.Instance.NetMapData : MapDataManager.Instance.LoadMapData (GameDataManager.Instance.MapIdx, subIdx, GameDataManager.Instance.GameMapInfo.MaxGameCnt);
 
 		if (mapData != null) 
 		{

@@ -122,7 +122,7 @@ public class GameStarShopPopup : GameDataDefine
     public void OnClickBtnMoveMap()
     {
         SoundManager.Instance.PlayEffect(SoundEType.PS_EFFECT_41);
-        // Starts the first open stage below 3 stars; if every open stage has 3, only a message is
+        // Starts the first cleared stage below 3 stars; if every cleared stage has 3, only a message is
         // shown.
         for (int i=0; i<GameDataManager.Instance.PlayStage; i++)
         {

@@ -39,7 +39,7 @@ public class csHangleMix
 
 			if(isCheckCho(ch) >= 0) {
 				if(isCheckJung(in_ch1) >= 0) {
-					if(isCheckJung(in_ch2) >= 0) {
+					if(isCheckJung(in_ch2) >= 0 && MergeJung(in_ch1, in_ch2) != in_ch1) {
 						ch1 = MergeJung(in_ch1, in_ch2);
 						esc += 2;
 					} else {
@@ -49,7 +49,7 @@ public class csHangleMix
 
 					if(esc == 2) {
 						if(isCheckJong(in_ch3) > 0 && isCheckJung(in_ch4) < 0) {
-							if(isCheckJong(in_ch4) > 0 && isCheckJung(in_ch5) < 0) {
+							if(isCheckJong(in_ch4) > 0 && isCheckJung(in_ch5) < 0 && MergeJong(in_ch3, in_ch4) != in_ch3) {
 								ch2 = MergeJong(in_ch3, in_ch4);
 								esc += 2;
 							} else {
@@ -59,7 +59,7 @@ public class csHangleMix
 						}
 					} else {
 						if(isCheckJong(in_ch2) > 0 && isCheckJung(in_ch3) < 0) {
-							if(isCheckJong(in_ch3) > 0 && isCheckJung(in_ch4) < 0) {
+							if(isCheckJong(in_ch3) > 0 && isCheckJung(in_ch4) < 0 && MergeJong(in_ch2, in_ch3) != in_ch2) {
 								ch2 = MergeJong(in_ch2, in_ch3);
 								esc += 2;
 							} else {

@@ -44,7 +44,7 @@ public class csMoneyUtil
 			r_val = PlusMoney(r_val, cVal);
 		}
 
-		return r_val;
+		return RemoveZeroNum(r_val);
 	}
 
 	public static string PlusMoney(string uMoney, string money) {

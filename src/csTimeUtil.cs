@@ -13,7 +13,7 @@ public class csTimeUtil
     }
 
     public static string GetTimeYMD() {
-        double sec = 1574090787;
+        double sec = GetCurrentTime();
         
         DateTime timeStampDt = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         timeStampDt = timeStampDt.AddSeconds(sec);

@@ -74,11 +74,15 @@ namespace Player
 			{ "TreasureShopItem.Target", typeof(TreasureShopPopup) },
 		};
 
-		/// <summary>Fields whose object sits under the object of another field of the same component: "Type.field" -> that field.</summary>
+		/// <summary>Fields whose object sits under the object of another field of the same component: "Type.field" -> that field
+		/// ("Type.list[]": each element under the element of the same index of that list).</summary>
 		static readonly Dictionary<string, string> Holders = new Dictionary<string, string>
 		{
 			{ "UserInfoPopup.objHeart", "objContainer" }, { "UserInfoPopup.lbDiaCnt", "objContainer" }, { "UserInfoPopup.lbGoldCnt", "objContainer" },
 			{ "UserInfoPopup.lbHeartCnt", "objHeart" }, { "UserInfoPopup.labHeartHelp", "objHeart" },
+			{ "TreasureShopPopup.itemCurInfo[]", "objCurInfos" }, { "TreasureShopPopup.itemCurIcon[]", "objCurInfos" },
+			{ "TreasureShopPopup.itemTotalInfo[]", "objTotalInfos" }, { "TreasureShopPopup.itemTotalIcon[]", "objTotalInfos" },
+			{ "StarShopListItem.textButton", "objButton" },
 		};
 
 		/// <summary>GameObject fields whose object the saved scene keeps hidden until the code shows it.</summary>
@@ -244,7 +248,8 @@ namespace Player
 		static void Fill(Component component, Dictionary<Type, Component> shared, int depth)
 		{
 			if (!(component is MonoBehaviour) || component.GetType().Assembly != typeof(GameDefine).Assembly) return;
-			foreach (FieldInfo field in SerializedFields(component.GetType()))
+			// A holder's object is made before the objects that sit under it.
+			foreach (FieldInfo field in SerializedFields(component.GetType()).OrderBy(f => Holders.ContainsValue(f.Name) ? 0 : 1))
 			{
 				string key = field.DeclaringType.Name + "." + field.Name;
 				object value;
@@ -260,7 +265,7 @@ namespace Player
 			}
 		}
 
-		static object Make(Type type, string name, string key, Component owner, Dictionary<Type, Component> shared, int depth)
+		static object Make(Type type, string name, string key, Component owner, Dictionary<Type, Component> shared, int depth, int index = 0)
 		{
 			string prefab;
 			if (PrefabFields.TryGetValue(key, out prefab)) return Resources.Load(prefab);
@@ -268,7 +273,7 @@ namespace Player
 			if (Owners.TryGetValue(key, out ownerType)) return shared[ownerType].gameObject;
 			if (type == typeof(GameObject))
 			{
-				GameObject obj = Child(owner, name, key).gameObject;
+				GameObject obj = Child(owner, name, key, index).gameObject;
 				Type[] components;
 				if (ObjectComponents.TryGetValue(key, out components)) foreach (Type t in components) obj.AddComponent(t);
 				if (Hidden.Contains(key)) obj.SetActive(false);
@@ -278,7 +283,7 @@ namespace Player
 			{
 				Component found = shared.Values.FirstOrDefault(c => type.IsInstanceOfType(c));
 				if (found != null && (type == typeof(Camera) || type.Assembly == typeof(GameDefine).Assembly)) return found;
-				Transform child = Child(owner, name, key);
+				Transform child = Child(owner, name, key, index);
 				if (typeof(Transform).IsAssignableFrom(type)) return child.GetComponent(type) ?? child.gameObject.AddComponent(type);
 				Component made = child.gameObject.AddComponent(type);
 				if (depth < 3) Fill(made, shared, depth + 1);
@@ -295,7 +300,7 @@ namespace Player
 			IndexFields.TryGetValue(key, out indexField);
 			for (int i = 0; i < count; i++)
 			{
-				object item = Make(element, name + i, key + "[]", owner, shared, depth);
+				object item = Make(element, name + i, key + "[]", owner, shared, depth, i);
 				if (indexField != null) item.GetType().GetField(indexField, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(item, i);
 				list.Add(item);
 			}
@@ -322,12 +327,13 @@ namespace Player
 			}
 		}
 
-		static Transform Child(Component owner, string name, string key = null)
+		static Transform Child(Component owner, string name, string key = null, int index = 0)
 		{
 			GameObject obj = new GameObject(name);
 			Transform child = obj.AddComponent<RectTransform>();
 			string holder;
-			GameObject parent = key != null && Holders.TryGetValue(key, out holder) ? owner.GetType().GetField(holder).GetValue(owner) as GameObject : null;
+			object held = key != null && Holders.TryGetValue(key, out holder) ? owner.GetType().GetField(holder).GetValue(owner) : null;
+			GameObject parent = held as GameObject ?? (held as IList)?[index] as GameObject;
 			child.SetParent(parent != null ? parent.transform : owner.transform, false);
 			return child;
 		}

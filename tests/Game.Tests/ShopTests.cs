@@ -89,25 +89,30 @@ namespace Game.Tests
 		{
 			Play.ToMenu();
 			GameDataManager.Instance.TotalStarCount = 130;
-			Play.Run("click OnClickBtnStarShop");
-			Assert.Contains("lbTotalStarCount: 30", Play.Run("click OnClickBtnStarBuy 1"));
+			Assert.Equal(9, Play.Run("click OnClickBtnStarShop").Split("objButton/textButton:").Length - 1);
+			string screen = Play.Run("click OnClickBtnStarBuy 1");
+			Assert.Contains("lbTotalStarCount: 30", screen);
 			Assert.Equal(1, GameDataManager.Instance.getTreasureLevel(4));
+			// The bought treasure's button hides with its price.
+			Assert.Equal(8, screen.Split("objButton/textButton:").Length - 1);
 			Play.Command("click OnClickBtnOk");
 			Play.Run("click OnClickBtnStarBuy 0");
 			Assert.Equal(6, GameDataManager.Instance.HeartCount);
 			Assert.Contains("\"totalStarCount\":0", Saved());
 		}
 
-		[Fact]
-		public void TooFewStarsMovesToTheFirstStageBelowThreeStars()
+		[Theory]
+		[InlineData(3, "GameStartPopup/textTitle: Stage 2")]
+		[InlineData(1, "textContent: You already have 3 stars on every cleared stage!")]
+		public void TooFewStarsMovesToTheFirstClearedStageBelowThreeStars(int playStage, string shown)
 		{
 			Play.ToMenu();
-			GameDataManager.Instance.PlayStage = 3;
+			GameDataManager.Instance.PlayStage = playStage;
 			GameDataManager.Instance.setStar(0, 3);
 			GameDataManager.Instance.setStar(1, 2);
 			Play.Run("click OnClickBtnStarShop");
 			Assert.Contains("Not enough stars", Play.Run("click OnClickBtnStarBuy 0"));
-			Assert.Contains("GameStartPopup/textTitle: Stage 2", Play.Run("click OnClickBtnOk", 2f));
+			Assert.Contains(shown, Play.Run("click OnClickBtnOk", 2f));
 		}
 
 		[Fact]
@@ -118,10 +123,13 @@ namespace Game.Tests
 			string screen = Play.Run("click OnClickBtnTreasure");
 			Assert.Contains("textItemName: Golden Crown", screen);
 			Assert.Contains("textCountInfo: 0/10", screen);
+			Assert.Contains("itemCurInfo3:", Play.Run("click ChangeMenu 5"));
 			screen = Play.Run("click ChangeMenu 4");
 			Assert.Contains("textItemName: Dragon Egg", screen);
 			Assert.Contains("textCountInfo: 0/60", screen);
 			Assert.Contains("itemCurInfo2: Hint chance +20", screen);
+			// A row the treasure does not use is hidden with its text.
+			Assert.DoesNotContain("itemCurInfo3:", screen);
 		}
 
 		[Fact]

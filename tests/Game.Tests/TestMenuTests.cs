@@ -16,9 +16,10 @@ namespace Game.Tests
 			StandIn.Run(0.5f);
 		}
 
-		static void StartStage()
+		static void StartStage(int ups = 0)
 		{
 			ToTestMenu();
+			for (int i = 0; i < ups; i++) Play.Command("click BtnUp_1");
 			Play.Command("click BtnStartGame");
 			StandIn.Run(2f);
 			Play.Command("click OnClickBtnOk");
@@ -78,6 +79,16 @@ namespace Game.Tests
 			StartStage();
 			Assert.Equal("Game", StandIn.ActiveSceneName);
 			Assert.Contains("card Card_", Play.Show());
+		}
+
+		[Fact]
+		public void TheTestMenuDealsTheMapItDownloaded()
+		{
+			// Map_0005 is served by the test host alone; the game ships no copy of it.
+			StartStage(4);
+			string screen = Play.Show();
+			Assert.Contains("labelRemainCardCnt: x 20", screen);
+			Assert.Contains("card Card_", screen);
 		}
 
 		[Theory]

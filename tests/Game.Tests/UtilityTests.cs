@@ -24,7 +24,8 @@ namespace Game.Tests
 		[Theory]
 		[InlineData("12", "12", "144")]
 		[InlineData("999", "99", "98901")]
-		[InlineData("7", "0", "0")]
+		[InlineData("10", "0", "0")]
+		[InlineData("0", "25", "0")]
 		public void MoneyMultiply(string a, string b, string product) => Assert.Equal(product, csMoneyUtil.MultiplyMoney(a, b));
 
 		[Theory]
@@ -51,6 +52,9 @@ namespace Game.Tests
 		[InlineData("ㅎㅏㄴㄱㅡㄹ", "한글")]
 		[InlineData("ㄱㅗㅏㅇㄷㅏㄹㄱ", "광닭")]
 		[InlineData("ㄱㅏㄴㅏ a", "가나 a")]
+		[InlineData("ㄱㅏㅏ", "가ㅏ")]
+		[InlineData("ㄱㅏㄴㅋㅋ", "간ㅋㅋ")]
+		[InlineData("ㄱㅗㅏㄴㅋㅋ", "관ㅋㅋ")]
 		public void HangleMix(string jamo, string text) => Assert.Equal(text, csHangleMix.GetHangleMix(jamo));
 
 		// csTimeUtil
@@ -76,7 +80,7 @@ namespace Game.Tests
 		{
 			Assert.InRange(csTimeUtil.GetCurrentTime() - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), -1, 1);
 			Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), csTimeUtil.NowYMD());
-			Assert.Equal(DateTimeOffset.FromUnixTimeSeconds(1574090787).ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss"), csTimeUtil.GetTimeYMD());
+			Assert.InRange((DateTime.Now - DateTime.Parse(csTimeUtil.GetTimeYMD())).TotalSeconds, -1, 2);
 		}
 
 		// csSecurityUtils
