@@ -25,7 +25,6 @@ namespace Player
 			{ "GameTip", new[] { typeof(GameTipController) } },
 			{ "Game", new[] { typeof(SingleModeController) }.Concat(GameScene).ToArray() },
 			{ "HalloweenGame", new[] { typeof(HalloweenGameController) }.Concat(GameScene).ToArray() },
-			{ "BattleGame", new[] { typeof(BattleModeController) }.Concat(GameScene).ToArray() },
 			{ "TestMenuServer", new[] { typeof(TestMenuServerController) } },
 		};
 

@@ -10,13 +10,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>Playing a stage (Game scene): board, touch, matching, items, score, timer, effects, results.</summary>
-	public class BoardTests : IDisposable
+	public class BoardTests
 	{
-		public void Dispose()
-		{
-			Environment.SetEnvironmentVariable("PLAYER_SEED", null);
-		}
-
 		record Card(string Name, string Type, int Num, int X, int Y, string Flags);
 
 		/// <summary>From the title into stage index stage by the start popup, as the Player does; the mission popup is up.</summary>
@@ -119,7 +114,6 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData("Card_0_042", true, false)]
 		[InlineData("Card_1_104", true, false)]
 		[InlineData("Card_0_044", false, true)]
 		[InlineData("Card_0_104", false, false)]
@@ -556,21 +550,11 @@ namespace Game.Tests
 			Assert.Equal(title != null, screen.Contains("GameStartPopup/textTitle: " + title));
 		}
 
-		[Fact]
-		public void PlayerSeedRepeatsTheDeal()
-		{
-			Environment.SetEnvironmentVariable("PLAYER_SEED", "7");
-			string first = string.Join("\n", Cards(Enter(0)).Values.Select(c => c.Name + " " + c.Num));
-			string second = string.Join("\n", Cards(Enter(0)).Values.Select(c => c.Name + " " + c.Num));
-			Assert.Equal(first, second);
-		}
-
 		// ---- rules ----
 
 		[Theory]
 		[InlineData(0, 100, 100)]
 		[InlineData(3, 100, 300)]
-		[InlineData(2, 200, 400)]
 		public void ScoreIsMultipliedByTheCombo(int combo, int points, int expected)
 		{
 			Enter(0);

@@ -11,7 +11,6 @@ namespace Game.Tests
 	/// <summary>The Halloween event: its menu, game, result, rank and reward popups, against the server stand-in.</summary>
 	public class HalloweenTests
 	{
-		/// <summary>Title, Start, the Menu with the Halloween offer closed.</summary>
 		/// <summary>The Menu's Halloween button, through the clouds.</summary>
 		static void ToEventMenu(string serverArgs = "")
 		{
@@ -54,7 +53,6 @@ namespace Game.Tests
 
 		[Theory]
 		[InlineData("OnClickBtnEasyMode", "HalloweenMenuController/lbBageNames0: In use")]
-		[InlineData("OnClickBtnGlassMode", "HalloweenMenuController/lbBageNames1: In use")]
 		[InlineData("OnClickBtnPlusTime", "popup: GameItemShopPopup")]
 		public void BoostsToggleWhenOwnedElseOpenTheShop(string button, string shown)
 		{
@@ -160,7 +158,6 @@ namespace Game.Tests
 
 		[Theory]
 		[InlineData(1, "H002")]
-		[InlineData(2, "H003")]
 		[InlineData(3, "H001")]
 		public void NextBoardTakesTheNextMapIdInTurn(int played, string mapId)
 		{

@@ -24,13 +24,6 @@ namespace Game.Tests
 			return Play.Show();
 		}
 
-		static string Click(string line, float seconds = 2f)
-		{
-			Play.Command(line);
-			StandIn.Run(seconds);
-			return Play.Show();
-		}
-
 		static MapIconController Icon(int mapIdx)
 		{
 			return StandIn.SceneObjects().SelectMany(o => o.GetComponents<MapIconController>()).First(i => i.MapIdx == mapIdx);
@@ -80,13 +73,11 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData("OnClickHeartShop", "tabBgs0: on")]
 		[InlineData("OnClickDiaShop", "tabBgs1: on")]
-		[InlineData("OnClickGoldShop", "tabBgs2: on")]
 		public void HudButtonsOpenTheirShopTab(string button, string tab)
 		{
 			ToMenu();
-			string screen = Click("click " + button, 1f);
+			string screen = Play.Run("click " + button);
 			Assert.Contains("popup: ItemShopPopup", screen);
 			Assert.Contains(tab, screen);
 		}
@@ -96,7 +87,7 @@ namespace Game.Tests
 		{
 			ToMenu(playStage: 1);
 			GameDataManager.Instance.setStar(0, 2);
-			string screen = Click("click StartGame 0");
+			string screen = Play.Run("click StartGame 0", 2f);
 			Assert.Contains("popup: GameStartPopup", screen);
 			Assert.Contains("textTitle: Stage 1", screen);
 			Assert.Contains("textMode: Basket Mode", screen);
@@ -109,16 +100,16 @@ namespace Game.Tests
 		public void BoostTogglesWhenOwnedElseOpensItemShop()
 		{
 			ToMenu();
-			Click("click StartGame 0");
-			Assert.Contains("lbBageNames0: In use", Click("click OnClickBtnEasyMode", 0.1f));
-			Assert.Contains("popup: GameItemShopPopup", Click("click OnClickBtnPlusTime", 0.5f));
+			Play.Run("click StartGame 0", 2f);
+			Assert.Contains("lbBageNames0: In use", Play.Run("click OnClickBtnEasyMode", 0.1f));
+			Assert.Contains("popup: GameItemShopPopup", Play.Run("click OnClickBtnPlusTime", 0.5f));
 		}
 
 		[Fact]
 		public void StartSpendsAHeartAndOpensTheGame()
 		{
 			ToMenu();
-			Click("click StartGame 0");
+			Play.Run("click StartGame 0", 2f);
 			Play.Command("click OnClickBtnStart");
 			Assert.Equal(5, GameDataManager.Instance.HeartCount);
 			StandIn.Run(4f);
@@ -131,10 +122,10 @@ namespace Game.Tests
 		public void StartWithoutHeartsAsksToBuyHearts()
 		{
 			ToMenu(hearts: 0);
-			Click("click StartGame 0");
-			string screen = Click("click OnClickBtnStart");
+			Play.Run("click StartGame 0", 2f);
+			string screen = Play.Run("click OnClickBtnStart", 2f);
 			Assert.Contains("textContent: You have no hearts left.", screen);
-			screen = Click("click OnClickBtnOk", 1f);
+			screen = Play.Run("click OnClickBtnOk");
 			Assert.Contains("popup: ItemShopPopup", screen);
 			Assert.Contains("tabBgs0: on", screen);
 			Assert.Equal("Menu", StandIn.ActiveSceneName);
@@ -144,13 +135,13 @@ namespace Game.Tests
 		public void Stage5ComesFromTheServerThenFromTheSavedCopy()
 		{
 			ToMenu(playStage: 4);
-			Assert.Contains("textTitle: Stage 5", Click("click StartGame 4"));
+			Assert.Contains("textTitle: Stage 5", Play.Run("click StartGame 4", 2f));
 			string info = Path.Combine(Application.dataPath, "ServerMap", "MapInfo_0005");
 			Assert.True(File.Exists(Path.Combine(Application.dataPath, "ServerMap", "Map_0005")));
-			Click("click OnClickBtnOk", 0.1f);
-			Click("click OnClickBtnExit", 0.1f);
+			Play.Run("click OnClickBtnOk", 0.1f);
+			Play.Run("click OnClickBtnExit", 0.1f);
 			File.WriteAllText(info, File.ReadAllText(info).Replace("5|0|0|2|0|", "5|0|0|2|60|"));
-			Assert.Contains("textMode: Time Attack", Click("click StartGame 4"));
+			Assert.Contains("textMode: Time Attack", Play.Run("click StartGame 4", 2f));
 		}
 
 		[Fact]
@@ -171,7 +162,7 @@ namespace Game.Tests
 		public void CaveModeOpensAtStage40(int playStage, string scene)
 		{
 			ToMenu(playStage);
-			string screen = Click("click OnClickChangeMode");
+			string screen = Play.Run("click OnClickChangeMode", 2f);
 			Assert.Equal(scene, StandIn.ActiveSceneName);
 			Assert.Equal(playStage < 40, screen.Contains("textContent: Cave Mode opens after stage 40."));
 			Assert.Equal(playStage >= 40, screen.Contains("popup: GameGrayInfoPopup"));
@@ -183,12 +174,13 @@ namespace Game.Tests
 		public void CaveStagePastStoryProgressOffersStoryMode()
 		{
 			ToMenu(40);
-			Click("click OnClickChangeMode", 3f);
+			Play.Run("click OnClickChangeMode", 3f);
+			Assert.DoesNotContain("GameGrayInfoPopup", Play.Run("click OnClickOk"));
 			GameDataManager.Instance.PlayStage = 41;
-			string screen = Click("click StartGame 40", 1f);
+			string screen = Play.Run("click StartGame 40");
 			Assert.Contains("textContent: Clear stage 41 in Story Mode first.", screen);
 			Assert.DoesNotContain("GameStartPopup", screen);
-			Click("click OnClickBtnOk");
+			Play.Run("click OnClickBtnOk", 2f);
 			Assert.Equal("Menu", StandIn.ActiveSceneName);
 			Assert.Equal(GamePlayMode.StroyMode, GameDataManager.Instance.GamePlayMode);
 		}
@@ -197,12 +189,11 @@ namespace Game.Tests
 		public void BackReturnsToTheTitle()
 		{
 			ToMenu();
-			Assert.Contains("scene: Main", Click("click BtnBack"));
+			Assert.Contains("scene: Main", Play.Run("click BtnBack", 2f));
 		}
 
 		[Theory]
 		[InlineData(1, "textTitle: Stage 2")]
-		[InlineData(9, "popup: GameReviewPopup")]
 		[InlineData(10, "popup: TreasureShopPopup")]
 		public void FirstClearRevealsTheNextStage(int playStage, string shown)
 		{

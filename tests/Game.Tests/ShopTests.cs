@@ -10,7 +10,7 @@ namespace Game.Tests
 	/// <summary>Shops, purchases, presents, settings and the info popups, opened from the Menu scene.</summary>
 	public class ShopTests
 	{
-		/// <summary>Title, Start, then the Menu with its first popup (the Halloween or package offer) closed.</summary>
+		/// <summary>The saved user info (PlayerPrefs USER_INFO).</summary>
 		static string Saved()
 		{
 			return PlayerPrefs.GetString("USER_INFO");
@@ -214,19 +214,6 @@ namespace Game.Tests
 			Assert.DoesNotContain("GameReviewPopup", Play.Run("click " + answer));
 			Assert.Equal(review ?? csTimeUtil.NowYMD(), PlayerPrefs.GetString("KEY_REVIEW"));
 			Assert.Equal(review != null, StandIn.OpenedUrls.Count == 1);
-		}
-
-		[Fact]
-		public void CaveModeShowsItsInfoAndLocksStagesPastTheStory()
-		{
-			Play.ToMenu();
-			Assert.Contains("Cave Mode opens after stage 40.", Play.Run("click OnClickChangeMode"));
-			Play.Command("click OnClickBtnOk");
-			GameDataManager.Instance.PlayStage = 40;
-			Assert.Contains("GameGrayInfoPopup/textTitle: Cave Mode", Play.Run("click OnClickChangeMode", 2f));
-			Assert.DoesNotContain("GameGrayInfoPopup", Play.Run("click OnClickOk"));
-			Assert.Contains("Clear stage 46 in Story Mode first.", Play.Run("click StartGame 45"));
-			Assert.Contains("scene: Menu", Play.Run("click OnClickBtnOk", 2f));
 		}
 
 		[Fact]

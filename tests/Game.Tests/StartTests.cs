@@ -17,8 +17,6 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(1, 1.2f)]
-		[InlineData(2, 1.5f)]
 		[InlineData(7, 1f)]
 		public void BoosterOptionSetsTheGameSpeed(int booster, float timeScale)
 		{

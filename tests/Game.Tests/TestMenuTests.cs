@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The title's test button (server "ver" mode "test"), the server test menu, and the battle screens.</summary>
+	/// <summary>The title's test button (server "ver" mode "test") and the server test menu.</summary>
 	public class TestMenuTests
 	{
 		/// <summary>The title with the server stand-in in "test" mode, then the test button.</summary>
@@ -105,33 +105,6 @@ namespace Game.Tests
 			Play.Command("click OnClickBtnExit");
 			StandIn.Run(1f);
 			Assert.Equal("Menu", StandIn.ActiveSceneName);
-		}
-
-		[Fact]
-		public void BattleButtonOnlyShowsItsInfo()
-		{
-			Play.Start();
-			StandIn.Run(6f);
-			Play.Command("click BtnStartGame");
-			StandIn.Run(3f);
-			Play.Command("click OnClickBattle");
-			StandIn.Run(1f);
-			Assert.Contains("popup: GameBattleInfoPopup", Play.Show());
-			Assert.Equal("Menu", StandIn.ActiveSceneName);
-			Assert.NotEqual(GamePlayMode.BattleMode, GameDataManager.Instance.GamePlayMode);
-		}
-
-		[Fact]
-		public void BattleModeTipLoadsTheBattleGame()
-		{
-			Play.Start("Main");
-			GameDataManager.Instance.GamePlayMode = GamePlayMode.BattleMode;
-			GameDataManager.Instance.SetMapInfoData(MapDataManager.Instance.LoadMapInfoData(0));
-			StandIn.LoadScene("GameTip");
-			StandIn.Run(3f);
-			Assert.Equal("BattleGame", StandIn.ActiveSceneName);
-			Assert.NotNull(Play.Find<BattleModeController>());
-			Assert.Contains("card Card_", Play.Show());
 		}
 	}
 }

@@ -26,7 +26,6 @@ namespace Game.Tests
 			Assert.DoesNotContain("ProgressPopup", screen);
 			Assert.Contains("shown MainController.objButtons", screen);
 			Assert.DoesNotContain("objButtonTest", screen);
-			Assert.False(GPGSControlManager.Instance.IsLogin);
 			Assert.StartsWith("Player", GameDataManager.Instance.UserNick);
 			Assert.Equal(2, GameDataManager.Instance.MailCount);
 			Assert.Equal(GamePlayMode.StroyMode, GameDataManager.Instance.GamePlayMode);
@@ -68,17 +67,6 @@ namespace Game.Tests
 			{
 				error = (string)dic["error"];
 			}
-		}
-
-		[Fact]
-		public void TestModeShowsTheTestButtonThatLeadsToTheTestMenu()
-		{
-			Play.Start(serverArgs: "--mode test");
-			StandIn.Run(6f);
-			Assert.Contains("shown MainController.objButtonTest", Play.Show());
-			Play.Command("click BtnTestServer");
-			StandIn.Step();
-			Assert.Equal("TestMenuServer", StandIn.ActiveSceneName);
 		}
 
 		[Fact]

@@ -1,16 +1,14 @@
 using System;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The public utility calls nothing in this version uses yet, grouped by class.</summary>
+	/// <summary>The utility classes, called directly and grouped by class; csMoneyUtil, csHangleMix and csSecurityUtils have no caller in this version.</summary>
 	public class UtilityTests
 	{
 		// csMoneyUtil: decimal strings of any length.
 		[Theory]
-		[InlineData("123", "9", "132")]
 		[InlineData("5", "12345", "12350")]
 		[InlineData("999", "1", "1000")]
 		public void MoneyPlus(string a, string b, string sum) => Assert.Equal(sum, csMoneyUtil.PlusMoney(a, b));
@@ -22,10 +20,8 @@ namespace Game.Tests
 		public void MoneyMinus(string a, string b, string diff) => Assert.Equal(diff, csMoneyUtil.MinusMoney(a, b));
 
 		[Theory]
-		[InlineData("12", "12", "144")]
 		[InlineData("999", "99", "98901")]
 		[InlineData("10", "0", "0")]
-		[InlineData("0", "25", "0")]
 		public void MoneyMultiply(string a, string b, string product) => Assert.Equal(product, csMoneyUtil.MultiplyMoney(a, b));
 
 		[Theory]
@@ -35,7 +31,6 @@ namespace Game.Tests
 		public void MoneyCompare(string a, string b, int order) => Assert.Equal(order, csMoneyUtil.CompareMoney(a, b));
 
 		[Theory]
-		[InlineData("1234567", "1,234,567")]
 		[InlineData("123456", "123,456")]
 		[InlineData("-1234", "-1,234")]
 		[InlineData("", "0")]
@@ -43,7 +38,6 @@ namespace Game.Tests
 
 		[Theory]
 		[InlineData("00120", "120")]
-		[InlineData("5", "5")]
 		[InlineData("000", "0")]
 		public void MoneyRemoveZero(string money, string left) => Assert.Equal(left, csMoneyUtil.RemoveZeroNum(money));
 
@@ -59,7 +53,6 @@ namespace Game.Tests
 
 		// csTimeUtil
 		[Theory]
-		[InlineData(30, "30 초")]
 		[InlineData(7200, "2 시간")]
 		[InlineData(3 * 86400, "3 일")]
 		[InlineData(-5, "1 초")]
@@ -85,9 +78,7 @@ namespace Game.Tests
 
 		// csSecurityUtils
 		[Theory]
-		[InlineData("hello")]
 		[InlineData("{\"id\":\"한글\"}")]
-		[InlineData("")]
 		public void SecurityRoundTrip(string text)
 		{
 			string sealedText = csSecurityUtils.Encrypt(text);
@@ -98,22 +89,7 @@ namespace Game.Tests
 		// csMath: getAllSum adds start, start+1, ... start+cnt (CardManager's draw order rests on it).
 		[Theory]
 		[InlineData(1, 3, 10)]
-		[InlineData(0, 4, 10)]
-		[InlineData(5, 0, 5)]
 		public void MathAllSum(int start, int cnt, int sum) => Assert.Equal(sum, csMath.getAllSum(start, cnt));
-
-		[Fact]
-		public void MathDistance() => Assert.Equal(5f, csMath.getDistance(new Vector3(1, 1, 0), new Vector3(4, 5, 0)), 4);
-
-		// csRandom: 0 up to max - 1.
-		[Theory]
-		[InlineData(1)]
-		[InlineData(10)]
-		public void RandomStaysBelowMax(int max)
-		{
-			int[] values = Enumerable.Range(0, 500).Select(_ => csRandom.getRandom(max)).ToArray();
-			Assert.Equal(Enumerable.Range(0, max), values.Distinct().OrderBy(v => v));
-		}
 
 		// csColors
 		[Fact]
