@@ -10,7 +10,6 @@ namespace GameServer
         public string Id;
         public string Nick = string.Empty;
         public readonly List<Mail> Mails = new List<Mail>();
-        public int GemsUsed;
     }
 
     public class Mail
@@ -38,9 +37,7 @@ namespace GameServer
         readonly Dictionary<string, int> halloweenScores = new Dictionary<string, int>();
         readonly Random random = new Random();
         int nextSeq = 1;
-        readonly int rivals;
-
-        public GameState(int rivals) { this.rivals = rivals; }
+        const int rivals = 3;
 
         public static long Now() { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
 

@@ -1,21 +1,18 @@
 // The stand-in of the game server: settings, the HttpListener loop, and the test map host.
 //
-// Settings (command-line "--name value", else environment variable, else default):
-//   --port N            GAME_SERVER_PORT         7003 (a bare number as the first argument also works)
-//   --mode test|real    GAME_SERVER_MODE         real   ("ver" mode; "test" shows the title's test button)
-//   --stages N          GAME_SERVER_STAGES       0 = the highest Map_NNNN found in MapInfo (1 if none);
-//                                                the game uses at least GameDefine.MAX_STAGE_CNT (19) anyway
-//   --spd on|off        GAME_SERVER_SPD          on     ("ver" spd "Y"/"N": GameDataManager.HalloweenModeYN)
-//   --spd-maps A,B      GAME_SERVER_SPD_MAPS     the Map_H* names in MapData, else H001,H002 (spd/info "map")
-//   --spd-info LINE     GAME_SERVER_SPD_INFO     MapInfo/Map_<first spd map>, else a plain 120 s line
-//   --spd-days D        GAME_SERVER_SPD_DAYS     7      (the event runs from server start for D days; below 0: ended)
-//   --app-version V     GAME_SERVER_APP_VERSION  1.0.0  ("ver" ios/android; the game compares its digits with
-//                                                Application.version and offers an update when larger)
-//   --data DIR          GAME_SERVER_DATA         stubs/GameServer/Data (found next to GameServer.csproj)
-//   --resources DIR     GAME_SERVER_RESOURCES    the repository's Resources/ (found walking up)
-//   --rivals N          GAME_SERVER_RIVALS       3      (seeded rows in every rank list)
-//   --strict-users      GAME_SERVER_STRICT=1     off    (unknown ids answer cd 2 instead of being adopted; the
-//                                                game keeps its id between runs while this server forgets)
+// Settings (command-line "--name value", else default):
+//   --port N            7003
+//   --mode test|real    real   ("ver" mode; "test" shows the title's test button)
+//   --spd on|off        on     ("ver" spd "Y"/"N": GameDataManager.HalloweenModeYN)
+//   --spd-days D        7      (the event runs from server start for D days; below 0: ended)
+//   --app-version V     1.0.0  ("ver" ios/android; the game compares its digits with
+//                              Application.version and offers an update when larger)
+//   --data DIR          stubs/GameServer/Data (found next to GameServer.csproj)
+//   --resources DIR     the repository's Resources/ (found walking up)
+// "ver" map is the highest Map_NNNN found in MapInfo (1 if none); the game uses at least
+// GameDefine.MAX_STAGE_CNT (19) anyway. spd/info names the Map_H* maps in MapData, else H001,H002,
+// with the info line of MapInfo/Map_<first>, else a plain 120 s line. Every rank list holds 3 seeded
+// rivals; an unknown id is adopted (the game keeps its id between runs while this server forgets).
 // Map files are looked up in the data folder first, then Resources: MapInfo/Map_NNNN[.txt],
 // MapData/Map_NNNN[_sub][.bytes]. Paths: POST/GET /1/<path>; GET /.../Map_NNNN.txt|.bytes (test host).
 using System;
@@ -32,39 +29,28 @@ namespace GameServer
     {
         public int Port = 7003;
         public string Mode = "real";
-        public int Stages;
         public bool Spd = true;
-        public string[] SpdMaps;
-        public string SpdInfo;
         public double SpdDays = 7;
         public string AppVersion = "1.0.0";
         public string DataDir, ResourcesDir;
-        public int Rivals = 3;
-        public bool StrictUsers;
 
         public static Settings Read(string[] args)
         {
             var s = new Settings();
-            string Get(string name, string env)
+            string Get(string name)
             {
                 int i = Array.IndexOf(args, "--" + name);
                 if (i >= 0 && i + 1 < args.Length) return args[i + 1];
-                return Environment.GetEnvironmentVariable(env);
+                return null;
             }
             string v;
-            if (args.Length > 0 && int.TryParse(args[0], out int p0)) s.Port = p0;
-            if ((v = Get("port", "GAME_SERVER_PORT")) != null) s.Port = int.Parse(v);
-            if ((v = Get("mode", "GAME_SERVER_MODE")) != null) s.Mode = v;
-            if ((v = Get("stages", "GAME_SERVER_STAGES")) != null) s.Stages = int.Parse(v);
-            if ((v = Get("spd", "GAME_SERVER_SPD")) != null) s.Spd = v == "on" || v == "Y" || v == "1" || v == "true";
-            if ((v = Get("spd-maps", "GAME_SERVER_SPD_MAPS")) != null) s.SpdMaps = v.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
-            if ((v = Get("spd-info", "GAME_SERVER_SPD_INFO")) != null) s.SpdInfo = v;
-            if ((v = Get("spd-days", "GAME_SERVER_SPD_DAYS")) != null) s.SpdDays = double.Parse(v, CultureInfo.InvariantCulture);
-            if ((v = Get("app-version", "GAME_SERVER_APP_VERSION")) != null) s.AppVersion = v;
-            if ((v = Get("data", "GAME_SERVER_DATA")) != null) s.DataDir = v;
-            if ((v = Get("resources", "GAME_SERVER_RESOURCES")) != null) s.ResourcesDir = v;
-            if ((v = Get("rivals", "GAME_SERVER_RIVALS")) != null) s.Rivals = int.Parse(v);
-            s.StrictUsers = Array.IndexOf(args, "--strict-users") >= 0 || Environment.GetEnvironmentVariable("GAME_SERVER_STRICT") == "1";
+            if ((v = Get("port")) != null) s.Port = int.Parse(v);
+            if ((v = Get("mode")) != null) s.Mode = v;
+            if ((v = Get("spd")) != null) s.Spd = v == "on" || v == "Y" || v == "1" || v == "true";
+            if ((v = Get("spd-days")) != null) s.SpdDays = double.Parse(v, CultureInfo.InvariantCulture);
+            if ((v = Get("app-version")) != null) s.AppVersion = v;
+            if ((v = Get("data")) != null) s.DataDir = v;
+            if ((v = Get("resources")) != null) s.ResourcesDir = v;
             return s;
         }
     }
@@ -77,7 +63,7 @@ namespace GameServer
         {
             Settings set = Settings.Read(args);
             var files = new MapFiles(set.DataDir, set.ResourcesDir);
-            var routes = new Routes(set, new GameState(set.Rivals), files);
+            var routes = new Routes(set, new GameState(), files);
 
             var listener = new HttpListener();
             listener.Prefixes.Add($"http://127.0.0.1:{set.Port}/");

@@ -7,7 +7,7 @@ using static GameServer.Envelope;
 
 namespace GameServer
 {
-    /// <summary>An answer {"cd":Cd,...}: 1 bad request, 2 unknown user, 3 not found, 4 unknown path.</summary>
+    /// <summary>An answer {"cd":Cd,...}: 1 bad request, 3 not found, 4 unknown path.</summary>
     public class ServerError : Exception
     {
         public readonly int Cd;
@@ -48,7 +48,7 @@ namespace GameServer
                     return new JsonObject
                     {
                         ["ios"] = set.AppVersion, ["android"] = set.AppVersion,
-                        ["map"] = (set.Stages > 0 ? set.Stages : Math.Max(files.StageCount(), 1)).ToString(),
+                        ["map"] = Math.Max(files.StageCount(), 1).ToString(),
                         ["mode"] = set.Mode, ["spd"] = set.Spd ? "Y" : "N",
                     };
                 case "mail/count": return new JsonObject { ["cnt"] = LiveMails(NeedUser(q)) };  // NetMailCountData: (int)cnt
@@ -70,7 +70,7 @@ namespace GameServer
                     u.Mails.Remove(m);
                     return new JsonObject { ["up"] = 1, ["seq"] = m.Seq, ["type"] = m.Type, ["cnt"] = m.Cnt };
                 }
-                case "mail/add":                                                                  // no reader; for the server's own use
+                case "mail/add":                                                                  // MenuController.RequestMailAdd; its answer has no reader
                 {
                     User u = NeedUser(q);
                     Mail m = state.AddMail(u, Int(q["type"], 0), Math.Max(1, Int(q["cnt"], 1)), Math.Max(1, Int(q["days"], 7)));
@@ -93,8 +93,7 @@ namespace GameServer
                 }
                 case "gem/use":                                                                   // no reader (target null)
                 {
-                    User u = NeedUser(q);
-                    u.GemsUsed += Int(q["cnt"], 0);
+                    NeedUser(q);
                     return new JsonObject { ["up"] = 1 };
                 }
                 case "mapinfo":                                                                   // MapInfoData: (string)info
@@ -152,7 +151,6 @@ namespace GameServer
             if (string.IsNullOrEmpty(id)) throw new ServerError(1, "no id");
             User u = state.Find(id);
             if (u != null) return u;
-            if (set.StrictUsers) throw new ServerError(2, "unknown user " + id);
             Console.WriteLine("  (adopting id " + id + " from an earlier run)");
             return state.AddUser(id);
         }
@@ -193,10 +191,9 @@ namespace GameServer
             };
         }
 
-        /// <summary>The Halloween map ids: the setting, else the Map_H* files found in MapData, else H001,H002.</summary>
+        /// <summary>The Halloween map ids: the Map_H* files found in MapData, else H001,H002.</summary>
         string[] SpdMaps()
         {
-            if (set.SpdMaps != null) return set.SpdMaps;
             string[] found = files.Names("MapData", "H[A-Za-z0-9]*").ToArray();
             return found.Length > 0 ? found : new[] { "H001", "H002" };
         }
@@ -205,7 +202,7 @@ namespace GameServer
         /// field 7 (MaxGameCnt) is the number of map ids, as GameController cycles MapIds by it.</summary>
         string SpdInfo(string[] ids)
         {
-            string line = set.SpdInfo ?? files.InfoLine("Map_" + ids[0]) ?? "1|0|0|1|120|0|0|1|0|0|0|0|36";
+            string line = files.InfoLine("Map_" + ids[0]) ?? "1|0|0|1|120|0|0|1|0|0|0|0|36";
             string[] f = line.Split('|');
             if (f.Length >= 13) f[7] = ids.Length.ToString();
             return string.Join("|", f);
