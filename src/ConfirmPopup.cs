@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Message with OK and Cancel; the answer goes to Target's method named by function as true or
-/// false. Without a function only OK shows.
+/// false.
 /// </summary>
 public class ConfirmPopup : MonoBehaviour
 {
@@ -12,12 +12,10 @@ public class ConfirmPopup : MonoBehaviour
 	[HideInInspector] public string message;
 
 	public Text textContent;
-	public GameObject objBtnCancel;
 
 	void Start()
 	{
 		textContent.text = message;
-		objBtnCancel.SetActive(!string.IsNullOrEmpty(function));
 	}
 
 	void Update()

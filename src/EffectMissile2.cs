@@ -18,10 +18,7 @@ public class EffectMissile2 : MonoBehaviour
 
 	void FinishMissile()
 	{
-		if (Target != null)
-		{
-			Target.SendMessage("FinishEffectMissile", toCardMgr);
-		}
+		Target.SendMessage("FinishEffectMissile", toCardMgr);
 		Destroy(gameObject);
 	}
 }

@@ -19,10 +19,7 @@ public class EffectOnCard : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.5f);
 
-		if (Target != null)
-		{
-			Target.SendMessage("FinishEffectMissile", cardMgr);
-		}
+		Target.SendMessage("FinishEffectMissile", cardMgr);
 		Destroy(gameObject);
 	}
 }

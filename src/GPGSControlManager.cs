@@ -16,11 +16,19 @@ public class GPGSControlManager : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				_instance = new GameObject("GPGSControlManager", typeof(GPGSControlManager)).GetComponent<GPGSControlManager>();
-				DontDestroyOnLoad(_instance.gameObject);
+				_instance = FindObjectOfType(typeof(GPGSControlManager)) as GPGSControlManager;
+				if (_instance == null)
+				{
+					_instance = new GameObject("GPGSControlManager", typeof(GPGSControlManager)).GetComponent<GPGSControlManager>();
+				}
 			}
 			return _instance;
 		}
+	}
+
+	void Awake()
+	{
+		DontDestroyOnLoad(gameObject);
 	}
 
 	public void Activate()

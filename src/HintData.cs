@@ -3,10 +3,6 @@ public class HintData
 	public int HintIdx1;
 	public int HintIdx2;
 
-	public HintData()
-	{
-	}
-
 	public HintData(int hintIdx1, int hintIdx2)
 	{
 		HintIdx1 = hintIdx1;

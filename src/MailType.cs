@@ -8,10 +8,5 @@ public enum MailType
 	Hammer = 5,
 	Tornado = 6,
 	Finger = 7,
-	Hint = 8,
-
-	Star = 80,
-	OpenStageReal = 97,
-	OpenStageDark = 98,
-	OpenStage = 99
+	Hint = 8
 }

@@ -24,8 +24,11 @@ public class PopupManager : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				_instance = new GameObject("PopupManager", typeof(PopupManager)).GetComponent<PopupManager>();
-				DontDestroyOnLoad(_instance.gameObject);
+				_instance = FindObjectOfType(typeof(PopupManager)) as PopupManager;
+				if (_instance == null)
+				{
+					_instance = new GameObject("PopupManager", typeof(PopupManager)).GetComponent<PopupManager>();
+				}
 			}
 			return _instance;
 		}
@@ -210,7 +213,7 @@ public class PopupManager : MonoBehaviour
 
 	public void ShowGameLastChanceTime2(GameObject target)
 	{
-		MakePopup<GameLastChanceTimePopup>().Target = target;
+		ShowGameLastChanceTime(target);
 	}
 
 	public void ShowGameSuccess(GameObject target)
@@ -244,6 +247,8 @@ public class PopupManager : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
+		DontDestroyOnLoad(gameObject);
+
 		GameObject obj = Instantiate(Resources.Load("Prefabs/Popup/UserInfoPopup")) as GameObject;
 		obj.name = "UserInfoPopup";
 		DontDestroyOnLoad(obj);
@@ -257,12 +262,12 @@ public class PopupManager : MonoBehaviour
 
 	public void HideMyInfo()
 	{
-		if (userInfo != null) userInfo.HideInfo();
+		userInfo.HideInfo();
 	}
 
 	public void RefreshMyInfo()
 	{
-		if (userInfo != null) userInfo.ShowMyInfo();
+		userInfo.ShowMyInfo();
 	}
 
 	/// <summary>

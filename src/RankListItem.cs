@@ -18,9 +18,7 @@ public class RankListItem : MonoBehaviour
 	void Start()
 	{
 		SearchStageRankData rankData = GameDataManager.Instance.GetRnkData();
-		if (rankData == null) return;
-
-		Dictionary<string, object> rank = rankData.ranks != null && RankIdx < rankData.ranks.Length ? rankData.ranks[RankIdx] : rankData.me;
+		Dictionary<string, object> rank = RankIdx < rankData.ranks.Length ? rankData.ranks[RankIdx] : rankData.me;
 		textRank.text = string.Format("{0}", rank["rnk"]);
 		textNick.text = string.Format("{0}", rank["nick"]);
 		textScore.text = string.Format("{0}", rank["scr"]);

@@ -12,6 +12,5 @@ public enum SoundEType
 	PS_EFFECT_164,
 	PS_EFFECT_178,
 	PS_BGM_03,
-	nopick,
-	PS_EFFECT_MAX
+	nopick
 }

@@ -54,7 +54,7 @@ public class TextManager
 		texts = new Dictionary<string, string>();
 
 		TextAsset ta = Resources.Load("Text/TextTable") as TextAsset;
-		if (ta == null || ta.text == null)
+		if (ta == null)
 		{
 			csDebug.e("TextTable not found");
 			return;
@@ -64,7 +64,7 @@ public class TextManager
 		{
 			string line = raw.TrimEnd('\r');
 			int tab = line.IndexOf('\t');
-			if (tab <= 0 || line.StartsWith("#"))
+			if (tab <= 0)
 			{
 				continue;
 			}
