@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         static readonly Assembly s_StandIn = typeof(Object).Assembly;
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot, bool posWithParent = false)
+        internal static Object Instantiate(Object original, Vector3? pos, Quaternion? rot)
         {
             if ((object)original == null || original.IsDead) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -29,23 +29,9 @@ namespace UnityEngine
                 if (kv.Key is Component sc) CopyFields(sc, (Component)kv.Value, map);
 
             var src = srcGo.m_Transform; var dst = clone.m_Transform;
-            if (parent != null)
-            {
-                Engine.Reparent(dst, parent);
-                if (pos.HasValue) { dst.position = pos.Value; dst.rotation = rot ?? Quaternion.identity; }
-                else if (worldStays)
-                {
-                    dst.position = src.position; dst.rotation = src.rotation;
-                    Vector3 ws = src.lossyScale, ps = parent.lossyScale;
-                    dst.m_LocalScale = new Vector3(ps.x == 0 ? 0 : ws.x / ps.x, ps.y == 0 ? 0 : ws.y / ps.y, ps.z == 0 ? 0 : ws.z / ps.z);
-                }
-            }
-            else
-            {
-                Engine.s_Roots.Add(dst);
-                if (pos.HasValue) { dst.m_LocalPosition = pos.Value; dst.m_LocalRotation = rot ?? Quaternion.identity; }
-                else { dst.m_LocalPosition = src.position; dst.m_LocalRotation = src.rotation; }
-            }
+            Engine.s_Roots.Add(dst);
+            if (pos.HasValue) { dst.m_LocalPosition = pos.Value; dst.m_LocalRotation = rot ?? Quaternion.identity; }
+            else { dst.m_LocalPosition = src.position; dst.m_LocalRotation = src.rotation; }
             clone.m_Name = srcGo.m_Name + "(Clone)";
 
             if (!Engine.Building) Engine.RefreshTree(clone);

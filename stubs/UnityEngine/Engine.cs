@@ -23,8 +23,8 @@ namespace UnityEngine
 
         // ---- time ----
         internal static long s_Frame;
-        internal static double s_Time, s_UnscaledTime;
-        internal static float s_DeltaTime, s_UnscaledDeltaTime, s_TimeScale = 1f;
+        internal static double s_Time;
+        internal static float s_DeltaTime, s_TimeScale = 1f;
 
         // ---- scenes ----
         internal static string s_ActiveScene = "";
@@ -143,10 +143,10 @@ namespace UnityEngine
 
         // ---- reflection helpers ----
         static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
-        /// <summary>Most-derived instance method (public or not) with that name and parameter count; -1 = 0 or 1.</summary>
-        internal static MethodInfo FindMethod(Type type, string name, int paramCount, bool anyCount = false)
+        /// <summary>Most-derived instance method (public or not) with that name and parameter count.</summary>
+        internal static MethodInfo FindMethod(Type type, string name, int paramCount)
         {
-            var key = (type, name, anyCount ? -1 : paramCount);
+            var key = (type, name, paramCount);
             lock (s_Methods)
             {
                 if (s_Methods.TryGetValue(key, out var cached)) return cached;
@@ -155,8 +155,7 @@ namespace UnityEngine
                 {
                     var ms = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                               .Where(m => m.Name == name && !m.IsGenericMethodDefinition).ToArray();
-                    found = ms.FirstOrDefault(m => m.GetParameters().Length == paramCount)
-                            ?? (anyCount ? ms.FirstOrDefault(m => m.GetParameters().Length <= 1) : null);
+                    found = ms.FirstOrDefault(m => m.GetParameters().Length == paramCount);
                     if (found != null) break;
                 }
                 s_Methods[key] = found;
@@ -461,16 +460,14 @@ namespace UnityEngine
             try
             {
                 s_Frame++;
-                s_UnscaledDeltaTime = dt;
                 s_DeltaTime = dt * s_TimeScale;
                 s_Time += s_DeltaTime;
-                s_UnscaledTime += dt;
                 ProcessSceneLoad();
                 Input.NextFrame();
                 RunStarts();
                 RunUpdates(false);
                 RunNextFrameActions();
-                if (StandIn.SyncRequests) WWW.WaitForPending();
+                WWW.WaitForPending();
                 RunCoroutines();
                 RunUpdates(true);
                 RunEndOfFrame();
@@ -488,7 +485,6 @@ namespace UnityEngine
         static void ProcessSceneLoad()
         {
             if (s_PendingScene == null) return;
-            if (s_PendingSceneOps.Any(o => !o.m_AllowSceneActivation)) return;
             string name = s_PendingScene;
             s_PendingScene = null;
             var ops = s_PendingSceneOps.ToList(); s_PendingSceneOps.Clear();
@@ -549,7 +545,7 @@ namespace UnityEngine
             foreach (var p in s_Prefabs.Values.ToList()) if ((object)p != null) { foreach (var g in Subtree(p)) { g.m_Destroyed = true; foreach (var c in g.m_Components) c.m_Destroyed = true; } }
             s_Roots.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_PendingDestroy.Clear(); s_PendingBuild.Clear();
             s_NextFrame.Clear(); s_Prefabs.Clear();
-            s_BuildDepth = 0; s_Frame = 0; s_Time = 0; s_UnscaledTime = 0; s_DeltaTime = 0; s_UnscaledDeltaTime = 0; s_TimeScale = 1f;
+            s_BuildDepth = 0; s_Frame = 0; s_Time = 0; s_DeltaTime = 0; s_TimeScale = 1f;
             s_ActiveScene = ""; s_PendingScene = null; s_PendingSceneOps.Clear();
         }
     }

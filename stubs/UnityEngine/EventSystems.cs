@@ -8,20 +8,14 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-        public virtual bool IsActive() => isActiveAndEnabled;
     }
 
     public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 
     public class BaseEventData
     {
-        protected readonly EventSystem m_EventSystem;
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-        public bool used { get; private set; }
-        public void Use() => used = true;
-        public GameObject selectedObject { get; set; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
@@ -34,14 +28,6 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
-        public float distance;
-        public int index;
-        public int depth;
-        public Vector2 screenPosition;
-        public Vector3 worldPosition;
-        public bool isValid => gameObject != null;
-        public void Clear() => this = default;
-        public override string ToString() => "Name: " + (gameObject != null ? gameObject.name : "null") + "\nindex: " + index;
     }
 
     /// <summary>EventSystem.current is the enabled one in the scene, else a detached stand-in instance (always available).</summary>
@@ -60,9 +46,6 @@ namespace UnityEngine.EventSystems
             }
             set { }
         }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-        public bool IsPointerOverGameObject() => false;
 
         /// <summary>Every enabled, active, raycastTarget Graphic whose world rectangle (position ± sizeDelta*lossyScale/2)
         /// contains the camera world point of eventData.position; topmost (last drawn) first.</summary>
@@ -88,7 +71,7 @@ namespace UnityEngine.EventSystems
             }
             hits.Reverse();
             for (int i = 0; i < hits.Count; i++)
-                raycastResults.Add(new RaycastResult { gameObject = hits[i], index = i, depth = hits.Count - i, screenPosition = sp, worldPosition = new Vector3(world.x, world.y, 0) });
+                raycastResults.Add(new RaycastResult { gameObject = hits[i] });
         }
     }
 }

@@ -1,20 +1,16 @@
-// Part of the Unity stand-in: UnityEngine.Events (UnityAction, UnityEvent, UnityEvent<T>).
+// Part of the Unity stand-in: UnityEngine.Events (UnityAction<T>, UnityEvent<T>).
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     /// <summary>Listeners are kept in order; Instantiate copies them, rebinding targets inside the copied tree.</summary>
     [Serializable]
     public abstract class UnityEventBase
     {
         internal List<Delegate> m_Calls = new List<Delegate>();
-        public void RemoveAllListeners() => m_Calls.Clear();
-        public int GetListenerCount() => m_Calls.Count;
         internal UnityEventBase CloneRemapped(Func<Delegate, Delegate> remap)
         {
             var c = (UnityEventBase)MemberwiseClone();
@@ -33,26 +29,9 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call) { if (call != null) m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
-        public void Invoke() => InvokeAll();
-    }
-
-    [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { if (call != null) m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
         public void Invoke(T0 arg0) => InvokeAll(arg0);
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { if (call != null) m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) => m_Calls.Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) => InvokeAll(arg0, arg1);
     }
 }

@@ -29,11 +29,7 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_IsDone;
-        internal bool m_AllowSceneActivation = true;
         public bool isDone => m_IsDone;
-        public float progress => m_IsDone ? 1f : (m_AllowSceneActivation ? 0f : 0.9f);
-        public bool allowSceneActivation { get => m_AllowSceneActivation; set => m_AllowSceneActivation = value; }
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete() { if (m_IsDone) return; m_IsDone = true; completed?.Invoke(this); }
     }
@@ -41,8 +37,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
-        internal string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Finished;
         internal enum Wait { None, Frame, Seconds, EndOfFrame, Async, Coroutine }
@@ -60,7 +54,6 @@ namespace UnityEngine
         [NonSerialized] internal Action m_UpdateFn, m_LateUpdateFn;
         [NonSerialized] internal bool m_FnResolved;
 
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -71,36 +64,12 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { m_Owner = this, m_Routine = routine };
+            var co = new Coroutine { m_Owner = this };
             co.m_Stack.Push(routine);
             m_Coroutines.Add(co);
             Engine.s_Coroutines.Add(co);
             Engine.Advance(co);
             return co;
         }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Engine.FindMethod(GetType(), methodName, value != null ? 1 : 0, true);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            object[] args = m.GetParameters().Length == 1 ? new[] { value } : null;
-            var e = m.Invoke(this, args) as IEnumerator;
-            if (e == null) return null;
-            var co = StartCoroutine(e);
-            if (co != null) co.m_MethodName = methodName;
-            return co;
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.Kill(routine); }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in m_Coroutines.ToArray()) if (co.m_Routine == routine) Engine.Kill(co);
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var co in m_Coroutines.ToArray()) if (co.m_MethodName == methodName) Engine.Kill(co);
-        }
-        public void StopAllCoroutines() { foreach (var co in m_Coroutines.ToArray()) Engine.Kill(co); }
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

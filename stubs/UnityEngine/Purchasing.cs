@@ -6,11 +6,10 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable = 0, NonConsumable = 1, Subscription = 2 }
-    public enum PurchaseProcessingResult { Complete = 0, Pending = 1 }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum AppStore { NotSpecified, GooglePlay, AppleAppStore }
+    public enum ProductType { Consumable = 0 }
+    public enum PurchaseProcessingResult { Complete = 0 }
+    public enum PurchaseFailureReason { ProductUnavailable = 2, PaymentDeclined = 5 }
+    public enum InitializationFailureReason { }
 
     public static class GooglePlay { public const string Name = "GooglePlay"; }
     public static class AppleAppStore { public const string Name = "AppleAppStore"; }
@@ -22,38 +21,26 @@ namespace UnityEngine.Purchasing
     {
         static readonly StandardPurchasingModule s_Instance = new StandardPurchasingModule();
         public static StandardPurchasingModule Instance() => s_Instance;
-        public static StandardPurchasingModule Instance(AppStore androidStore) => s_Instance;
     }
 
     public class IDs : IEnumerable<KeyValuePair<string, string>>
     {
         readonly Dictionary<string, string> m_Dic = new Dictionary<string, string>();
         public void Add(string id, params string[] stores) { foreach (var s in stores) m_Dic[s] = id; }
-        public void Add(string id, params AppStore[] stores) { foreach (var s in stores) m_Dic[s.ToString()] = id; }
-        internal string For(string store) => m_Dic.TryGetValue(store, out var v) ? v : null;
         public IEnumerator<KeyValuePair<string, string>> GetEnumerator() => m_Dic.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
-        public ProductDefinition(string id, ProductType type) : this(id, id, type) { }
+        public ProductDefinition(string id) { this.id = id; }
         public string id { get; }
-        public string storeSpecificId { get; }
-        public ProductType type { get; }
-        public bool enabled => true;
     }
 
     public class ProductMetadata
     {
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
-        { localizedPriceString = priceString; localizedTitle = title; localizedDescription = description; isoCurrencyCode = currencyCode; this.localizedPrice = localizedPrice; }
+        public ProductMetadata(string priceString) { localizedPriceString = priceString; }
         public string localizedPriceString { get; }
-        public string localizedTitle { get; }
-        public string localizedDescription { get; }
-        public string isoCurrencyCode { get; }
-        public decimal localizedPrice { get; }
     }
 
     public class Product
@@ -62,9 +49,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
         public bool availableToPurchase => true;
-        public string transactionID { get; internal set; }
-        public string receipt { get; internal set; }
-        public bool hasReceipt => receipt != null;
     }
 
     public class ProductCollection
@@ -72,9 +56,7 @@ namespace UnityEngine.Purchasing
         readonly Product[] m_All;
         internal ProductCollection(Product[] all) { m_All = all; }
         public Product[] all => m_All;
-        public HashSet<Product> set => new HashSet<Product>(m_All);
         public Product WithID(string id) => m_All.FirstOrDefault(p => p.definition.id == id);
-        public Product WithStoreSpecificID(string id) => m_All.FirstOrDefault(p => p.definition.storeSpecificId == id);
     }
 
     public class PurchaseEventArgs
@@ -87,9 +69,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void InitiatePurchase(Product product, string payload);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreListener
@@ -105,15 +84,12 @@ namespace UnityEngine.Purchasing
         internal readonly List<ProductDefinition> m_Products = new List<ProductDefinition>();
         ConfigurationBuilder() { }
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
-        public ConfigurationBuilder AddProduct(string id, ProductType type) => AddProduct(id, type, null);
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            string store = Application.platform == RuntimePlatform.IPhonePlayer ? AppleAppStore.Name : GooglePlay.Name;
             m_Products.RemoveAll(p => p.id == id);
-            m_Products.Add(new ProductDefinition(id, storeIDs?.For(store) ?? id, type));
+            m_Products.Add(new ProductDefinition(id));
             return this;
         }
-        public HashSet<ProductDefinition> products => new HashSet<ProductDefinition>(m_Products);
     }
 
     public static class UnityPurchasing
@@ -122,24 +98,20 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var controller = new StandInStore.Controller(listener, builder.m_Products.Select(d =>
-                new Product(d, new ProductMetadata(StandInStore.PriceOf(d.id), d.id, "", "USD", 0.99m))).ToArray());
+                new Product(d, new ProductMetadata("$0.99"))).ToArray());
             StandInStore.s_Current = controller;
             StandInStore.Post(listener, () => listener.OnInitialized(controller, controller));
         }
-        public static void ClearTransactionLog() { }
     }
 
     /// <summary>The billing stand-in. Every purchase is answered unpaid (OnPurchaseFailed, PaymentDeclined);
     /// only a test's own call to CompletePurchaseForTest makes one paid.</summary>
     public static class StandInStore
     {
-        /// <summary>localizedPriceString per product id; default "$0.99".</summary>
-        public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>();
         /// <summary>Product ids passed to InitiatePurchase, in order.</summary>
         public static readonly List<string> PurchaseAttempts = new List<string>();
         internal static Controller s_Current;
 
-        internal static string PriceOf(string id) => Prices.TryGetValue(id, out var p) ? p : "$0.99";
         internal static void Post(IStoreListener listener, Action a)
         {
             Engine.s_NextFrame.Add(() => { if (listener is Object o && o.IsDead) return; a(); });
@@ -152,8 +124,6 @@ namespace UnityEngine.Purchasing
             var c = s_Current;
             var p = c?.products.WithID(productId);
             if (p == null) return null;
-            p.transactionID = "standin-" + Guid.NewGuid().ToString("N");
-            p.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + p.transactionID + "\"}";
             return c.m_Listener.ProcessPurchase(new PurchaseEventArgs(p));
         }
 
@@ -163,16 +133,13 @@ namespace UnityEngine.Purchasing
             readonly ProductCollection m_Products;
             internal Controller(IStoreListener listener, Product[] products) { m_Listener = listener; m_Products = new ProductCollection(products); }
             public ProductCollection products => m_Products;
-            public void InitiatePurchase(Product product) => InitiatePurchase(product, "");
-            public void InitiatePurchase(string productId) => InitiatePurchase(m_Products.WithID(productId), "");
-            public void InitiatePurchase(Product product, string payload)
+            public void InitiatePurchase(Product product)
             {
                 PurchaseAttempts.Add(product?.definition.id);
                 var reason = product == null ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined;
                 Debug.Log("StandInStore: purchase of " + (product?.definition.id ?? "(unknown)") + " answered unpaid (" + reason + ")");
                 Post(m_Listener, () => m_Listener.OnPurchaseFailed(product, reason));
             }
-            public void ConfirmPendingPurchase(Product product) { }
         }
     }
 }

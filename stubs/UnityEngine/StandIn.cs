@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Drives the stand-in engine. A frame (Step) runs: pending scene load, input edges, Start of new behaviours,
-    /// Update, next-frame callbacks (store, sign-in), wait for open WWW requests (SyncRequests), coroutines
+    /// Update, next-frame callbacks (store, sign-in), wait for open WWW requests, coroutines
     /// (null / WaitForSeconds / AsyncOperation / WWW / nested), LateUpdate, end of frame (WaitForEndOfFrame,
     /// deferred Destroy). Time advances at the start of the frame: Time.time in frame N is the sum of the
     /// scaled frame times up to and including N.
@@ -23,17 +23,9 @@ namespace UnityEngine
         /// marked as an asset (no lifecycle, not in the scene) and cached per path.</summary>
         public static Func<string, GameObject> PrefabProvider;
 
-        /// <summary>Called by Animator.SetTrigger/Play (when the animator is active and enabled).</summary>
+        /// <summary>Called by Animator.SetTrigger (when the animator is active and enabled).</summary>
         public static Action<Animator, string> AnimatorTrigger;
 
-        /// <summary>While true (default), each frame waits for open WWW requests before running coroutines.</summary>
-        public static bool SyncRequests = true;
-
-        /// <summary>Debug lines also go to Console.Error (default true).</summary>
-        public static bool EchoLog = true;
-
-        public static readonly List<string> LogLines = new List<string>();
-        public static readonly List<Exception> Exceptions = new List<Exception>();
         public static readonly List<string> OpenedUrls = new List<string>();
         public static bool QuitRequested;
 
@@ -60,10 +52,6 @@ namespace UnityEngine
             set => s_ResourcesRoot = value;
         }
 
-        public static void BeginBuild() => Engine.BeginBuild();
-        public static void EndBuild() => Engine.EndBuild();
-        public static bool IsBuilding => Engine.Building;
-
         /// <summary>Same as SceneManager.LoadScene: the load happens at the start of the next frame.</summary>
         public static void LoadScene(string name) => Engine.RequestScene(name, null);
 
@@ -84,7 +72,7 @@ namespace UnityEngine
         }
 
         /// <summary>Destroys every object (incl. DontDestroyOnLoad ones and prefab templates) without callbacks, and clears
-        /// time, input, log, the PlayerPrefs cache (not its file), placeholders, store and pending loads.
+        /// time, input, the PlayerPrefs cache (not its file), placeholders, store and pending loads.
         /// SceneBuilder, PrefabProvider, AnimatorTrigger and ResourcesRoot are kept.</summary>
         public static void Reset()
         {
@@ -96,8 +84,6 @@ namespace UnityEngine
             Random.ResetState();
             EventSystems.EventSystem.ResetState();
             Purchasing.StandInStore.ResetState();
-            lock (LogLines) LogLines.Clear();
-            lock (Exceptions) Exceptions.Clear();
             OpenedUrls.Clear();
             QuitRequested = false;
         }
@@ -114,6 +100,5 @@ namespace UnityEngine
         /// <summary>All live scene objects (active or not, incl. DontDestroyOnLoad ones) in draw order.</summary>
         public static IEnumerable<GameObject> SceneObjects() => Engine.SceneObjectsInOrder();
         public static string ActiveSceneName => Engine.s_ActiveScene;
-        public static int FrameCount => (int)Engine.s_Frame;
     }
 }

@@ -10,26 +10,22 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
     /// <summary>GET without a body, POST with one. PLAYER_HOSTS="host=ip:port,..." rewrites a listed host to http://ip:port
-    /// (same path and query). "file://" reads the file. Requests time out after 10 s. While StandIn.SyncRequests is true
-    /// (default) each frame waits for open requests before running coroutines, so an answer is seen in the next frame.</summary>
-    public class WWW : CustomYieldInstruction, IDisposable
+    /// (same path and query). "file://" reads the file. Requests time out after 10 s. Each frame waits for open requests
+    /// before running coroutines, so an answer is seen in the next frame.</summary>
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         static readonly List<Task> s_Pending = new List<Task>();
 
-        readonly string m_Url;
         volatile bool m_Done;
         byte[] m_Bytes = new byte[0];
         string m_Error;
-        Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
         readonly Task m_Task;
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form?.data ?? new byte[0], form?.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            m_Url = url;
             var hdrs = headers != null ? new Dictionary<string, string>(headers) : new Dictionary<string, string>();
             // A local file is read at once (Run does not await for "file://"), so it is ready in the same frame.
             bool local = url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase);
@@ -85,10 +81,6 @@ namespace UnityEngine
                 using (var resp = await s_Client.SendAsync(req).ConfigureAwait(false))
                 {
                     m_Bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                    var rh = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                    foreach (var h in resp.Headers.Concat(resp.Content.Headers)) rh[h.Key] = string.Join(", ", h.Value);
-                    rh["STATUS"] = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
-                    m_ResponseHeaders = rh;
                     if (!resp.IsSuccessStatusCode) m_Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 }
             }
@@ -98,13 +90,8 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting => !m_Done;
-        public bool isDone => m_Done;
-        public float progress => m_Done ? 1f : 0f;
-        public float uploadProgress => m_Done ? 1f : 0f;
-        public string url => m_Url;
         public string error => m_Done ? m_Error : null;
         public byte[] bytes => m_Done ? m_Bytes : new byte[0];
-        public int bytesDownloaded => m_Done ? m_Bytes.Length : 0;
         public string text
         {
             get
@@ -115,11 +102,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(b);
             }
         }
-        public Dictionary<string, string> responseHeaders => m_ResponseHeaders;
-        public Texture2D texture => new Texture2D(0, 0);
-        public void Dispose() { }
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
     }
 
     /// <summary>Url-encoded fields, or multipart/form-data once binary data is added. headers is a new Dictionary each time.</summary>
@@ -130,10 +112,6 @@ namespace UnityEngine
         readonly string m_Boundary = "----StandInBoundary" + Guid.NewGuid().ToString("N").Substring(0, 16);
 
         public void AddField(string fieldName, string value) => m_Parts.Add((fieldName, Encoding.UTF8.GetBytes(value ?? ""), null, null));
-        public void AddField(string fieldName, string value, Encoding e) => m_Parts.Add((fieldName, (e ?? Encoding.UTF8).GetBytes(value ?? ""), null, null));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        public void AddBinaryData(string fieldName, byte[] contents) => AddBinaryData(fieldName, contents, "file.dat", "application/octet-stream");
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) => AddBinaryData(fieldName, contents, fileName, "application/octet-stream");
         public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
         {
             m_Multipart = true;
