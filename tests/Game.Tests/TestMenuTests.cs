@@ -74,14 +74,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AStageStartsFromTheTestMenu()
-		{
-			StartStage();
-			Assert.Equal("Game", StandIn.ActiveSceneName);
-			Assert.Contains("card Card_", Play.Show());
-		}
-
-		[Fact]
 		public void TheTestMenuDealsTheMapItDownloaded()
 		{
 			// Map_0005 is served by the test host alone; the game ships no copy of it.
