@@ -250,9 +250,7 @@ namespace Game.Tests
 		{
 			Enter(0);
 			int stock = GameDataManager.Instance.GetItemCnt(type);
-			Play.Command("click " + button);
-			StandIn.Run(0.5f);
-			Assert.Contains($"{label}/textCount: {stock - 1}", Play.Show());
+			Assert.Contains($"{label}/textCount: {stock - 1}", Play.Run("click " + button, 0.5f));
 			Assert.Equal(stock - 1, GameDataManager.Instance.GetItemCnt(type));
 			Assert.Equal(type == ItemType.Hammer, Board.gameItem1.ItemPressed);
 			if (type == ItemType.Hammer) Play.Command("click BtnItemBomb");

@@ -19,9 +19,7 @@ namespace Game.Tests
 			GameDataManager.Instance.initUseHeartTime(csTimeUtil.GetCurrentTime());
 			Play.Command("click BtnStartGame");
 			StandIn.Run(2f);
-			Play.Command("click OnClickCancel");
-			StandIn.Run(1f);
-			return Play.Show();
+			return Play.Run("click OnClickCancel");
 		}
 
 		static MapIconController Icon(int mapIdx)

@@ -51,9 +51,7 @@ namespace Game.Tests
 		{
 			ToTestMenu();
 			Play.Command("click BtnUp_1");
-			Play.Command("click BtnStartGame");
-			StandIn.Run(2f);
-			string screen = Play.Show();
+			string screen = Play.Run("click BtnStartGame", 2f);
 			Assert.Contains("popup: GameStartPopup", screen);
 			Assert.Contains("textTitle: Stage 2", screen);
 			Assert.Equal(GamePlayMode.TestServerMode, GameDataManager.Instance.GamePlayMode);
@@ -66,9 +64,7 @@ namespace Game.Tests
 		{
 			ToTestMenu();
 			Play.Command("click BtnUp_100");
-			Play.Command("click BtnStartGame");
-			StandIn.Run(2f);
-			string screen = Play.Show();
+			string screen = Play.Run("click BtnStartGame", 2f);
 			Assert.DoesNotContain("popup:", screen);
 			Assert.Contains("textErrorMsg: 404", screen);
 		}
