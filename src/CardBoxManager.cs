@@ -105,7 +105,7 @@ public class CardBoxManager : GameDefine {
                         textTimer.text = "0";
                     }
 
-                    if (GameDataManager.Instance.GamePlayMode == GamePlayMode.HalloweenMode) {
+                    if (GameDataManager.Instance.GamePlayMode == GamePlayMode.HalloweenMode || GameDataManager.Instance.GamePlayMode == GamePlayMode.BattleMode) {
                         imgSliderBar.fillAmount = 0;
                     }
                     else {
@@ -139,7 +139,7 @@ public class CardBoxManager : GameDefine {
                 // The value is shown rounded up, so 4.3 displays "5" and the label reads 1 until
                 // time actually hits 0.
                 textTimer.text = string.Format("{0}", (int)(GameDataManager.Instance.PlayTime + 1));
-                if (GameDataManager.Instance.GamePlayMode == GamePlayMode.HalloweenMode) {
+                if (GameDataManager.Instance.GamePlayMode == GamePlayMode.HalloweenMode || GameDataManager.Instance.GamePlayMode == GamePlayMode.BattleMode) {
                     imgSliderBar.fillAmount = GameDataManager.Instance.PlayTime / TIMER_MODE_MAX_TIME;
                 }
                 else {

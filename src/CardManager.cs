@@ -148,11 +148,9 @@ public class CardManager : GameDefine {
 
 	public void aniCardBack1() {
 		spriteCardIcon.gameObject.SetActive(false);
-		// SetNativeSize runs before the sprite is swapped, so this frame is sized to the previous
-		// sprite.
-		spriteCardBg.SetNativeSize();
 		spriteSelect.gameObject.SetActive(false);
 		spriteCardBg.sprite = gameBoardMgr.GetSpriteCard("card_009_5");
+		spriteCardBg.SetNativeSize();
 	}
 
 	public void aniCardBack2() {
@@ -832,7 +830,7 @@ public class CardManager : GameDefine {
 				}
 			}
 			else {
-				spriteCardIcon.rectTransform.Rotate(new Vector3(0f, 0f, 0f));
+				spriteCardIcon.rectTransform.localEulerAngles = Vector3.zero;
 			}
 
 			_rotateOn = value;

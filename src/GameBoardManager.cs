@@ -2327,6 +2327,7 @@ public class GameBoardManager : GameDefine
 				}
                 else
                 {
+                    destroy = true;
 					mgr.CardType = CardType.CARD_NORMAL;
                     GameEffectManager.Instance.EffectBombIce(mgr.CurPosition);
 				}

@@ -25,8 +25,7 @@ public class iTweenMove : MonoBehaviour {
 	
 	public void Move(Vector3[] movePath,GameObject target,string fuction)
 	{
-		iTween.MoveTo (gameObject, iTween.Hash ("x",0,
-		                                        "y",-762,
+		iTween.MoveTo (gameObject, iTween.Hash ("path",movePath,
 		                                        "speed",2000,
 		                                        "easetype", iTween.EaseType.linear,
 		                                        "oncomplete", fuction,

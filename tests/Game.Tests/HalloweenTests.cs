@@ -169,6 +169,9 @@ namespace Game.Tests
 			byte[] bytes = ((TextAsset)Resources.Load("MapData/Map_" + mapId)).bytes;
 			int[] loaded = game.mapData.Cast<int>().ToArray();
 			Assert.Equal(Enumerable.Range(0, 1800).Select(i => (int)System.BitConverter.ToInt16(bytes, i * 2)), loaded);
+			// Only this board's RotateCount icons stay flipped; the last board's are turned back.
+			int flipped = StandIn.SceneObjects().Select(o => o.GetComponent<CardManager>()).Count(c => c != null && c.spriteCardIcon.rectTransform.localEulerAngles.magnitude > 1f);
+			Assert.Equal(GameDataManager.Instance.GameMapInfo.RotateCount, flipped);
 		}
 
 		[Fact]
