@@ -254,13 +254,12 @@ public class GameResultSuccessPopup : GameDataDefine
         if (GameDataManager.Instance.GamePlayMode == GamePlayMode.StroyMode || GameDataManager.Instance.GamePlayMode == GamePlayMode.StroyCaveMode)
         {
             int beforeStar = GameDataManager.Instance.getStar( GameDataManager.Instance.MapIdx );
-            // Only stars above the previous best pay out: 100 coins each, and they go to the
-            // shop's star total. This replaces GameCoin, so a coin present won in the roll above
-            // is lost when new stars are earned.
+            // Only stars above the previous best pay out: 100 coins each, added to any coin
+            // present won in the roll above, and they go to the shop's star total.
             if (starCount > beforeStar)
             {
                 int getStarPiece = starCount-beforeStar;
-                GameDataManager.Instance.GameCoin = getStarPiece*100;
+                GameDataManager.Instance.GameCoin += getStarPiece*100;
                 GameDataManager.Instance.TotalStarCount += getStarPiece;
             }
 

@@ -311,7 +311,6 @@ public class HalloweenMenuController : BaseController
         // The lock stops a second tap from starting the heart tween and game twice.
         if (isTouchLock) return;
 
-        SoundManager.Instance.PlayEffect(SoundEType.PS_EFFECT_41);
         if (GameDataManager.Instance.HeartCount > 0) {
             isTouchLock = true;
 

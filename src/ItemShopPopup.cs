@@ -75,7 +75,7 @@ public class ItemShopPopup : GameDataDefine, IStoreListener
 
 	void Update()
 	{
-		if (Application.platform == RuntimePlatform.WebGLPlayer)
+		if (Application.platform == RuntimePlatform.WebGLPlayer || Application.platform == RuntimePlatform.Android)
 		{
 			if (Input.GetKeyUp(KeyCode.Escape))
 				OnClickBtnExit();

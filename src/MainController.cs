@@ -251,11 +251,11 @@ public class MainController : BaseController {
 			VersionData verionData = new VersionData (dic);
 			verionData.ShowLog ();
 
-			int serverVersion = 0;
-			int localVersion = int.Parse (Application.version.Replace (".", string.Empty));
+			System.Version serverVersion = new System.Version ();
+			System.Version localVersion = new System.Version (Application.version);
 
 			#if UNITY_ANDROID
-			serverVersion = int.Parse (verionData.AndroidVersion.Replace (".", string.Empty));
+			serverVersion = new System.Version (verionData.AndroidVersion);
 			#endif
 
 			int stageCnt = int.Parse (verionData.StageCount.Replace (".", string.Empty));

@@ -96,6 +96,9 @@ public class MapIconController : GameDefine {
 		// Inactive icons skip refresh; their state is rebuilt when refreshed again.
 		if (!this.gameObject.activeSelf) return;
 
+		// A star animation left from this icon's last index must not run on the new one.
+		StopAllCoroutines ();
+
 		if (MapIdx >= 0)
 		{
 			if (GameDataManager.Instance.MapIdx == MapIdx)

@@ -139,9 +139,9 @@ public class MapMainController : GameDefine
 			int minus_idx = 1;
 
 			// minIdx and maxIdx hold the range of icons that stay, so moved icons go right after
-			// or before it.
-			int minIdx 	= GameDataManager.Instance.MAX_ICON_CNT;
-			int maxIdx 	= 0;
+			// or before it; when none stays, they fill the new range from its edges.
+			int minIdx 	= end_idx;
+			int maxIdx 	= start_idx - 1;
 
 			for (int i = 0; i < mapIconCtrs.Count; i++) 
 			{

@@ -312,6 +312,9 @@ public class MenuController : BaseController
 
 	public void OnClickHalloween()
 	{
+        if (GameDataManager.Instance.IsNewStageOpen)
+            return;
+
         SoundManager.Instance.PlayEffect(SoundEType.PS_EFFECT_41);
         PopupManager.Instance.ShowCloudScreenEvent("HalloweenMenu");
 	}
@@ -324,6 +327,9 @@ public class MenuController : BaseController
 
     public void OnClickChangeMode()
     {
+        if (GameDataManager.Instance.IsNewStageOpen)
+            return;
+
         SoundManager.Instance.PlayEffect(SoundEType.PS_EFFECT_41);
         if (caveModeOn)
         {

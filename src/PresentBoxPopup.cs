@@ -44,7 +44,7 @@ public class PresentBoxPopup : GameDefine
 
 	void Update()
 	{
-		if (Application.platform == RuntimePlatform.WebGLPlayer)
+		if (Application.platform == RuntimePlatform.WebGLPlayer || Application.platform == RuntimePlatform.Android)
 		{
 			if (Input.GetKeyUp(KeyCode.Escape))
 				OnClickBtnExit();

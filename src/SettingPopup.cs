@@ -28,7 +28,7 @@ public class SettingPopup : UnityEngine.MonoBehaviour
 
 	void Update()
 	{
-		if (Application.platform == RuntimePlatform.WebGLPlayer)
+		if (Application.platform == RuntimePlatform.WebGLPlayer || Application.platform == RuntimePlatform.Android)
 		{
 			if (Input.GetKeyUp(KeyCode.Escape))
 				OnClickBtnExit();

@@ -46,7 +46,7 @@ public class TreasureShopPopup : GameDataDefine
 
 	void Update()
 	{
-		if (Application.platform == RuntimePlatform.WebGLPlayer)
+		if (Application.platform == RuntimePlatform.WebGLPlayer || Application.platform == RuntimePlatform.Android)
 		{
 			if (Input.GetKeyUp(KeyCode.Escape))
 				OnClickBtnExit();

@@ -5,7 +5,7 @@
 //   --mode test|real    real   ("ver" mode; "test" shows the title's test button)
 //   --spd on|off        on     ("ver" spd "Y"/"N": GameDataManager.HalloweenModeYN)
 //   --spd-days D        7      (the event runs from server start for D days; below 0: ended)
-//   --app-version V     1.0.0  ("ver" ios/android; the game compares its digits with
+//   --app-version V     1.0.0  ("ver" ios/android; the game compares it part by part with
 //                              Application.version and offers an update when larger)
 //   --data DIR          stubs/GameServer/Data (found next to GameServer.csproj)
 //   --resources DIR     the repository's Resources/ (found walking up)

@@ -71,5 +71,10 @@ namespace UnityEngine
             Engine.Advance(co);
             return co;
         }
+
+        public void StopAllCoroutines()
+        {
+            foreach (var co in m_Coroutines.ToArray()) Engine.Kill(co);
+        }
     }
 }

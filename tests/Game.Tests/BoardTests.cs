@@ -520,6 +520,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AReplayWithMoreStarsPaysTheCoinPresentToo()
+		{
+			Environment.SetEnvironmentVariable("PLAYER_SEED", "1");
+			try { Enter(0); }
+			finally { Environment.SetEnvironmentVariable("PLAYER_SEED", null); }
+			// Stage 1 becomes a replay with no stars yet; seed 1 rolls the coin present.
+			GameDataManager.Instance.PlayStage = 1;
+			ClearByGold();
+			string screen = Wait(4f);
+			Assert.Contains("presentHelp: <color=#fce95f>Coin</color> <color=red>100</color>", screen);
+			Assert.Equal(1000 + 100 + GameDataManager.Instance.getStar(0) * 100, GameDataManager.Instance.GoldCount);
+		}
+
+		[Fact]
 		public void AStageWithoutATimerGetsNoTimeBonusFromAnEarlierTimedStage()
 		{
 			Enter(3);

@@ -58,6 +58,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFlingPastAWholeIconRangeNumbersTheIconsFromTheNewRange()
+		{
+			ToMenu(40);
+			Play.Find<MapMainController>().contentRectTransform.anchoredPosition = Vector2.zero;
+			StandIn.Step();
+			Assert.Equal(Enumerable.Range(0, 20), StandIn.SceneObjects().SelectMany(o => o.GetComponents<MapIconController>()).Select(i => i.MapIdx).OrderBy(i => i));
+		}
+
+		[Fact]
 		public void CloudsDriftLeftAndWrap()
 		{
 			ToMenu();
