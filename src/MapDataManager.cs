@@ -52,7 +52,9 @@ public class MapDataManager : MonoBehaviour
 		if(ta == null)
 		{
 			mapInfoPath = GetMapInfoPath(idx);
+			// The request reads the file in the background, so it is waited on before its text is read.
 			WWW www = new WWW("file://" + mapInfoPath);
+			while (!www.isDone) { }
 			if(string.IsNullOrEmpty(www.error))
 			{
 				csDebug.w (">>>>>>>>>>>> Save File Read");
@@ -79,6 +81,7 @@ public class MapDataManager : MonoBehaviour
 		{
 			mapPath = GetMapPath(idx, subIdx, maxCnt);
 			WWW www = new WWW("file://" + mapPath);
+			while (!www.isDone) { }
 			if(string.IsNullOrEmpty(www.error))
 			{
 				csDebug.w (">>>>>>>>>>>> Save Map File Read");
@@ -104,6 +107,7 @@ public class MapDataManager : MonoBehaviour
 		{
 			mapPath = GetMapPathId(mapId);
 			WWW www = new WWW("file://" + mapPath);
+			while (!www.isDone) { }
 			if(string.IsNullOrEmpty(www.error))
 			{
 				csDebug.w (">>>>>>>>>>>> Save Map File Read");

@@ -67,6 +67,7 @@ public class NetBattleManager : MonoBehaviour
         rid = string.Empty;
 		isRun = true;
 		isRecvCmd10 = false;
+		cmd11WaitTime = -1;
 		
 		sendQueue.Clear();
 

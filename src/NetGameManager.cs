@@ -100,6 +100,7 @@ public class NetGameManager : MonoBehaviour
             yield return 0;
         }
         webSocket.Close();
+        webSocket = null;
     }
     public void SendPing()
     {

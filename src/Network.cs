@@ -691,10 +691,9 @@ public class NetHalloweenRankData
 				Dictionary<string, object> subDic = ranks[i];
 				
 				csDebug.d( "################## " + i );
-				csDebug.d( "seq : " + string.Format("{0}", subDic["seq"] ) );
-				csDebug.d( "type : " + string.Format("{0}", subDic["type"] ) );
-				csDebug.d( "cnt : " + string.Format("{0}", subDic["cnt"] ) );
-				csDebug.d( "exp_time : " + string.Format("{0}", subDic["exp_time"] ) );
+				csDebug.d( "rnk : " + string.Format("{0}", subDic["rnk"] ) );
+				csDebug.d( "nick : " + string.Format("{0}", subDic["nick"] ) );
+				csDebug.d( "scr : " + string.Format("{0}", subDic["scr"] ) );
 			}
 		}
 	}

@@ -27,9 +27,8 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             var hdrs = headers != null ? new Dictionary<string, string>(headers) : new Dictionary<string, string>();
-            // A local file is read at once (Run does not await for "file://"), so it is ready in the same frame.
-            bool local = url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase);
-            m_Task = local ? Run(url, postData, hdrs) : Task.Run(() => Run(url, postData, hdrs));
+            // A local file is read on the background task too, as Unity does: it is not ready when the constructor returns.
+            m_Task = Task.Run(() => Run(url, postData, hdrs));
             lock (s_Pending) s_Pending.Add(m_Task);
         }
 
@@ -90,6 +89,7 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting => !m_Done;
+        public bool isDone => m_Done;
         public string error => m_Done ? m_Error : null;
         public byte[] bytes => m_Done ? m_Bytes : new byte[0];
         public string text

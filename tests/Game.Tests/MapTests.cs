@@ -149,6 +149,7 @@ namespace Game.Tests
 			Play.Run("click OnClickBtnExit", 0.1f);
 			File.WriteAllText(info, File.ReadAllText(info).Replace("5|0|0|2|0|", "5|0|0|2|60|"));
 			Assert.Contains("textMode: Time Attack", Play.Run("click StartGame 4", 2f));
+			Assert.Contains("labelRemainCardCnt: x 20", Play.Run("click OnClickBtnStart", 8f));
 		}
 
 		[Fact]
