@@ -196,7 +196,7 @@ namespace UnityEngine
             bool should = goActive && mb.m_Enabled;
             if (should && !mb.m_EnabledState) { mb.m_EnabledState = true; Call(mb, "OnEnable"); }
             else if (!should && mb.m_EnabledState) { mb.m_EnabledState = false; Call(mb, "OnDisable"); }
-            if (!go.activeInHierarchy) foreach (var co in mb.m_Coroutines.ToArray()) Kill(co);
+            if (!go.activeInHierarchy) mb.StopAllCoroutines();
         }
 
         internal static void BeginBuild() => s_BuildDepth++;
@@ -280,7 +280,7 @@ namespace UnityEngine
             {
                 if (callbacks && mb.m_EnabledState) { mb.m_EnabledState = false; Call(mb, "OnDisable"); }
                 if (callbacks && mb.m_Awoken) Call(mb, "OnDestroy");
-                foreach (var co in mb.m_Coroutines.ToArray()) Kill(co);
+                mb.StopAllCoroutines();
                 s_Behaviours.Remove(mb);
             }
             c.m_Destroyed = true;
@@ -304,7 +304,7 @@ namespace UnityEngine
             {
                 foreach (var c in g.m_Components.ToArray())
                 {
-                    if (c is MonoBehaviour mb) foreach (var co in mb.m_Coroutines.ToArray()) Kill(co);
+                    if (c is MonoBehaviour mb) mb.StopAllCoroutines();
                     c.m_Destroyed = true;
                 }
                 g.m_Destroyed = true;
