@@ -58,10 +58,10 @@ public class PoisionManager : MonoBehaviour
 	/// </summary>
 	IEnumerator makeBat() {
         //몬스터 예고 알림
-        GameObject obj1 = Instantiate(Resources.Load("_Prefabs/Effect/batGenerator"), Vector3.zero, Quaternion.identity) as GameObject;
-        obj1.transform.SetParent(objPosMaker.transform);
-        obj1.transform.localPosition = Vector3.zero;
-        obj1.transform.localScale = Vector3.one;
+        GameObject warning = Instantiate(Resources.Load("_Prefabs/Effect/batGenerator"), Vector3.zero, Quaternion.identity) as GameObject;
+        warning.transform.SetParent(objPosMaker.transform);
+        warning.transform.localPosition = Vector3.zero;
+        warning.transform.localScale = Vector3.one;
 
         yield return new WaitForSeconds(1.50f);
 
@@ -71,23 +71,23 @@ public class PoisionManager : MonoBehaviour
             -150 + csRandom.getRandom(300),
             0);
 
-        GameObject obj2 = Instantiate(Resources.Load("_Prefabs/Effect/batMoveIn"), Vector3.zero, Quaternion.identity) as GameObject;
-        obj2.transform.SetParent(objPosEffect.transform);
-        obj2.transform.localPosition = makePosition;
-        obj2.transform.localScale = Vector3.one;
+        GameObject moveIn = Instantiate(Resources.Load("_Prefabs/Effect/batMoveIn"), Vector3.zero, Quaternion.identity) as GameObject;
+        moveIn.transform.SetParent(objPosEffect.transform);
+        moveIn.transform.localPosition = makePosition;
+        moveIn.transform.localScale = Vector3.one;
 
         yield return new WaitForSeconds(1.50f);
 
         // A clear() during the 3 s of effects sets gameClear, so no bat is created for this round.
         if (!gameClear) {
             //몬스터 등장
-            GameObject obj3 = Instantiate(Resources.Load("_Prefabs/Effect/batWait"), Vector3.zero, Quaternion.identity) as GameObject;
-            obj3.transform.SetParent(objPosEffect.transform);
-            obj3.transform.localPosition = makePosition;
-            obj3.transform.localScale = Vector3.one;
-            obj3.tag = GameDefine.TAG_BAT;
+            GameObject bat = Instantiate(Resources.Load("_Prefabs/Effect/batWait"), Vector3.zero, Quaternion.identity) as GameObject;
+            bat.transform.SetParent(objPosEffect.transform);
+            bat.transform.localPosition = makePosition;
+            bat.transform.localScale = Vector3.one;
+            bat.tag = GameDefine.TAG_BAT;
 
-            batMgr = obj3.GetComponent<BatManager>();
+            batMgr = bat.GetComponent<BatManager>();
             batMgr.objPosEffect = objPosEffect;
             batMgr.poisionMgr = this;
         }
