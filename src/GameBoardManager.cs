@@ -246,10 +246,10 @@ public class GameBoardManager : GameDefine
 
     private void InitCard()
 	{
-		int normalCnt3 = 0;
+		int dealtCnt = 0;
 		int equalCnt = 0;
 		int equalCardCnt = 0;
-		int normalCnt2 = 0;
+		int pairFaceIdx = 0;
 		int cardCnt = 0;
 		int normalCnt = 0;
 		int specialCardCnt = 0;
@@ -334,7 +334,7 @@ public class GameBoardManager : GameDefine
 		{
 			equalCardCnt += 2;
 		}
-		normalCnt3 = 0;
+		dealtCnt = 0;
 
 		for (int index = 0; index < MAX_MAP_TOTAL_ARRAY_CNT; ++index)
 		{
@@ -347,7 +347,7 @@ public class GameBoardManager : GameDefine
 				// When normalCardCnt is odd, the last sortable card is made gold and gets
 				// cardNormal[0], so the rest can pair up evenly. normalCardCnt comes from
 				// CheckTotalCard, which therefore has to run before InitCard.
-				if (normalCnt3 == (normalCardCnt - 1) && normalCardCnt % 2 == 1)
+				if (dealtCnt == (normalCardCnt - 1) && normalCardCnt % 2 == 1)
 				{
 					cardMgr.CardNum = cardNormal[0];
 					cardMgr.IsGoldMode = true;
@@ -398,10 +398,10 @@ public class GameBoardManager : GameDefine
 							{
 								// A new random face is drawn only at the start of each pair, so
 								// both cards of the pair share it.
-								normalCnt2 = csRandom.getRandom(cardCnt);
+								pairFaceIdx = csRandom.getRandom(cardCnt);
 							}
 
-							cardMgr.CardNum = cardNormal[normalCnt2];
+							cardMgr.CardNum = cardNormal[pairFaceIdx];
 							++equalCnt;
 							if (equalCnt >= 2)
 							{
@@ -420,7 +420,7 @@ public class GameBoardManager : GameDefine
 						}
 					}
 				}
-				++normalCnt3;
+				++dealtCnt;
 			}
 		}
 
@@ -526,8 +526,8 @@ public class GameBoardManager : GameDefine
 					tileAble[rand] = temp;
 				}
 
-				int cnt2 = Math.Min(cnt, tileAble.Count);
-				for (int index = 0; index < cnt2; ++index)
+				int grayCnt = Math.Min(cnt, tileAble.Count);
+				for (int index = 0; index < grayCnt; ++index)
 				{
 					CardManager cardMgr = GetIdxCardManager(tileAble[index]);
 					cardMgr.GrayOn = true;
@@ -561,8 +561,8 @@ public class GameBoardManager : GameDefine
 					tileAble[rand] = temp;
 				}
 
-				int cnt2 = Math.Min(cnt, tileAble.Count);
-				for (int index = 0; index < cnt2; ++index)
+				int rotateCnt = Math.Min(cnt, tileAble.Count);
+				for (int index = 0; index < rotateCnt; ++index)
 				{
 					CardManager cardMgr = GetIdxCardManager(tileAble[index]);
 					cardMgr.RotateOn = true;
