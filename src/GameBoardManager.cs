@@ -879,12 +879,12 @@ public class GameBoardManager : GameDefine
 
         // The combo multiplier is at least 1. For example, 10 points at combo 3 scores 30.
         // Halloween always uses 10 per card.
-        int cnt = Math.Max(1, comboMgr.ComboCount);
+        int multiplier = Math.Max(1, comboMgr.ComboCount);
 
-		GameDataManager.Instance.GameScroe += score * cnt;
+		GameDataManager.Instance.GameScroe += score * multiplier;
 
 		RefreshScore();
-		return score * cnt;
+		return score * multiplier;
 	}
 
 	/// <summary>
@@ -893,32 +893,32 @@ public class GameBoardManager : GameDefine
 	/// </summary>
 	private void RefreshScore()
 	{
-		float v1;
-		float v2;
+		float bandScore;
+		float bandSize;
 		labelScore.text = string.Format("{0}", GameDataManager.Instance.GameScroe);
 		if (GameDataManager.Instance.GameScroe < GameDataManager.Instance.GetStarScore(0))
 		{
-			v1 = GameDataManager.Instance.GameScroe;
-			v2 = GameDataManager.Instance.GetStarScore(0);
-			stars[0].fillAmount = v1 / v2;
+			bandScore = GameDataManager.Instance.GameScroe;
+			bandSize = GameDataManager.Instance.GetStarScore(0);
+			stars[0].fillAmount = bandScore / bandSize;
 			stars[1].fillAmount = 0;
 			stars[2].fillAmount = 0;
 		}
 		else if (GameDataManager.Instance.GameScroe < GameDataManager.Instance.GetStarScore(1))
 		{
-			v1 = GameDataManager.Instance.GameScroe - GameDataManager.Instance.GetStarScore(0);
-			v2 = GameDataManager.Instance.GetStarScore(1) - GameDataManager.Instance.GetStarScore(0);
+			bandScore = GameDataManager.Instance.GameScroe - GameDataManager.Instance.GetStarScore(0);
+			bandSize = GameDataManager.Instance.GetStarScore(1) - GameDataManager.Instance.GetStarScore(0);
 			stars[0].fillAmount = 1;
-			stars[1].fillAmount = v1 / v2;
+			stars[1].fillAmount = bandScore / bandSize;
 			stars[2].fillAmount = 0;
 		}
 		else
 		{
-			v1 = GameDataManager.Instance.GameScroe - GameDataManager.Instance.GetStarScore(1);
-			v2 = GameDataManager.Instance.GetStarScore(2) - GameDataManager.Instance.GetStarScore(1);
+			bandScore = GameDataManager.Instance.GameScroe - GameDataManager.Instance.GetStarScore(1);
+			bandSize = GameDataManager.Instance.GetStarScore(2) - GameDataManager.Instance.GetStarScore(1);
 			stars[0].fillAmount = 1;
 			stars[1].fillAmount = 1;
-			stars[2].fillAmount = v1 / v2;
+			stars[2].fillAmount = bandScore / bandSize;
 		}
 
 		for (int i = 0; i < 3; ++i)
