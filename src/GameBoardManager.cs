@@ -626,25 +626,25 @@ public class GameBoardManager : GameDefine
         if (idx != 5) { gameItem4.ItemPressed = false; }
     }
 
-    public void UseGameItem(ItemType itemIdx)
+    public void UseGameItem(ItemType itemType)
     {     
-        if (itemIdx == ItemType.Hammer)
+        if (itemType == ItemType.Hammer)
         {
             hammerLine.IsShow = true;
             gameItem1.ItemPressed = true;
         }
-        else if (itemIdx == ItemType.Tornado)
+        else if (itemType == ItemType.Tornado)
         {
             useItemSort();
         }
-        else if (itemIdx == ItemType.Finger)
+        else if (itemType == ItemType.Finger)
         {
             if (useItemGold())
             {
                 ClearSelectInfo(true);
             }
         }
-        else if (itemIdx == ItemType.Hint)
+        else if (itemType == ItemType.Hint)
         {
             useItemWing();
         }
@@ -808,7 +808,7 @@ public class GameBoardManager : GameDefine
 				tileAble[rand] = temp;
 			}
 
-			int idx = 0;
+			int goldCnt = 0;
 			for (i = 0; i < cnt; i++)
 			{
                 for (int index = 0; index < MAX_MAP_TOTAL_ARRAY_CNT; ++index)
@@ -821,13 +821,13 @@ public class GameBoardManager : GameDefine
 							cardMgr.CardType = CardType.CARD_NORMAL;
 						}
 						cardMgr.IsGoldMode = true;
-						idx++;
+						goldCnt++;
 					}
 				}
 				// The limit is checked only after a whole face is done, so more than 8 can be
 				// gilded. For example, with 4 copies per face: 4 after one face, 8 after two, then
 				// it stops.
-				if (idx >= 8) { break; }
+				if (goldCnt >= 8) { break; }
 			}
 
 			gameItem3.ItemCount = GameDataManager.Instance.GetItemCnt(ItemType.Finger);
@@ -1941,41 +1941,41 @@ public class GameBoardManager : GameDefine
             {
                 if(cardMgr.GemType != GemType.NONE)
                 {
-                    int rand;
+                    int chance;
 
 					// 보드게임은 파괴시 추가 보너스 확률 체크
-					rand = GameDataManager.Instance.GetTreasureBonus(GemBonusType.SORT, cardMgr.GemType);
-					if (rand > 0)
+					chance = GameDataManager.Instance.GetTreasureBonus(GemBonusType.SORT, cardMgr.GemType);
+					if (chance > 0)
 					{
-						if (csRandom.getRandom(100) < rand)
+						if (csRandom.getRandom(100) < chance)
 						{
 							bonusGemType = GemBonusType.SORT;
 						}
 					}
 
-					rand = GameDataManager.Instance.GetTreasureBonus(GemBonusType.HAMMER, cardMgr.GemType);
-					if (rand > 0)
+					chance = GameDataManager.Instance.GetTreasureBonus(GemBonusType.HAMMER, cardMgr.GemType);
+					if (chance > 0)
 					{
-						if (csRandom.getRandom(100) < rand)
+						if (csRandom.getRandom(100) < chance)
 						{
 							bonusGemType = GemBonusType.HAMMER;
 						}
 					}
 
-					rand = GameDataManager.Instance.GetTreasureBonus(GemBonusType.MISSILE, cardMgr.GemType);
-					if (rand > 0)
+					chance = GameDataManager.Instance.GetTreasureBonus(GemBonusType.MISSILE, cardMgr.GemType);
+					if (chance > 0)
 					{
-						if (csRandom.getRandom(100) < rand)
+						if (csRandom.getRandom(100) < chance)
 						{
 							bonusCardMgr = cardMgr;
 							bonusGemType = GemBonusType.MISSILE;
 						}
 					}
 
-					rand = GameDataManager.Instance.GetTreasureBonus(GemBonusType.HINT, cardMgr.GemType);
-					if (rand > 0)
+					chance = GameDataManager.Instance.GetTreasureBonus(GemBonusType.HINT, cardMgr.GemType);
+					if (chance > 0)
 					{
-						if (csRandom.getRandom(100) < rand)
+						if (csRandom.getRandom(100) < chance)
 						{
 							bonusGemType = GemBonusType.HINT;
 						}
