@@ -1729,7 +1729,7 @@ public class GameBoardManager : GameDefine
 						{
 							if (touchEnableCount > 0)
 							{
-                                StartCoroutine(ShowLastCanceBonus(1));
+                                StartCoroutine(ShowLastChanceBonus(1));
                             }
 							else
 							{
@@ -1743,7 +1743,7 @@ public class GameBoardManager : GameDefine
                             // still stuck after that reshuffle, the last chance is offered.
                             if (isFindHintCard)
                             {
-                                StartCoroutine(ShowLastCanceBonus(1));
+                                StartCoroutine(ShowLastChanceBonus(1));
                                 return;
                             }
 							isFindHintCard = true;
@@ -1753,7 +1753,7 @@ public class GameBoardManager : GameDefine
                 }
                 else
                 {
-					StartCoroutine(ShowLastCanceBonus(0));
+					StartCoroutine(ShowLastChanceBonus(0));
 				}
             }
             else
@@ -1820,7 +1820,7 @@ public class GameBoardManager : GameDefine
     /// Waits for effects to finish. The popup is skipped if the hammer was armed in the meantime.
     /// type 0 is the general last chance, 1 the hammer offer.
     /// </summary>
-    IEnumerator ShowLastCanceBonus(int type)
+    IEnumerator ShowLastChanceBonus(int type)
     {
 		while (true)
 		{
