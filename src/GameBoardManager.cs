@@ -1039,7 +1039,7 @@ public class GameBoardManager : GameDefine
                     }
                     ++missileCnt;
                     DestroyCard(cardMgr3, CardState.CARD_DESTROY);
-                    // The first missile flies toward cardMgr2 when it is given, otherwise toward
+                    // The first missile flies from cardMgr2 when it is given, otherwise from
                     // cardMgr1.
                     GameEffectManager.Instance.EffectMissileMove(cardMgr3, gameObject, cardMgr2 == null ? cardMgr1 : cardMgr2);
                     break;

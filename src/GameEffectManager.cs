@@ -86,15 +86,14 @@ public class GameEffectManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Here cardMgr is the destination and cardMgr1 the source; the effect sits at the container
-	/// origin.
+	/// The effect sits at the container origin.
 	/// </summary>
-	public void EffectMissileMove(CardManager cardMgr, GameObject target, CardManager cardMgr1) {
+	public void EffectMissileMove(CardManager toCardMgr, GameObject target, CardManager fromCardMgr) {
 		GameObject obj = Instantiate(Resources.Load("_Prefabs/Effect/missileMove"), Vector3.zero, Quaternion.identity) as GameObject;
 		EffectMissile2 effMissileMove = obj.GetComponent<EffectMissile2> ();
 		effMissileMove.Target = target;
-		effMissileMove.toCardMgr = cardMgr;
-		effMissileMove.fromCardMgr = cardMgr1;
+		effMissileMove.toCardMgr = toCardMgr;
+		effMissileMove.fromCardMgr = fromCardMgr;
 		MakeGameObj (obj, Vector3.zero, Vector3.one);
 	}
 
