@@ -179,17 +179,17 @@ public class CardManager : GameDefine {
 		set {
 			_idx = value;
 
-			int h = GameUtils.GetIdxToF(value);
+			int floor = GameUtils.GetIdxToF(value);
 			int x = GameUtils.GetIdxToX(value);
 			int y = GameUtils.GetIdxToY (value);
 			// drawIdx is built from csMath.getAllSum over the row and column taken from Idx; floor
-			// h then adds a block of MAX_MAP_FLOOR_ARRY_CNT so each higher floor draws above the
+			// then adds a block of MAX_MAP_FLOOR_ARRY_CNT so each higher floor draws above the
 			// lower ones.
 			drawIdx = csMath.getAllSum(0, y);
 			drawIdx += csMath.getAllSum(y, x);
 
 			// Example: floor 2 with drawIdx 7 gives 2 * MAX_MAP_FLOOR_ARRY_CNT + 7.
-			siblingIndex = h * GameDefine.MAX_MAP_FLOOR_ARRY_CNT + drawIdx;
+			siblingIndex = floor * GameDefine.MAX_MAP_FLOOR_ARRY_CNT + drawIdx;
 		}
 	}
 	
@@ -818,11 +818,11 @@ public class CardManager : GameDefine {
 		set {
 			if (value) {
 				// Picks one of three flips at random: upside down, mirrored, or both.
-				int randDate = csRandom.getRandom(3);
-				if (randDate == 0) {
+				int flipType = csRandom.getRandom(3);
+				if (flipType == 0) {
 					spriteCardIcon.rectTransform.Rotate(new Vector3(0f, 0f, 180f));
 				}
-				else if (randDate == 1) {
+				else if (flipType == 1) {
 					spriteCardIcon.rectTransform.Rotate(new Vector3(0f, 180f, 0f));
 				}
 				else {
