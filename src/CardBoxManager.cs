@@ -158,8 +158,7 @@ public class CardBoxManager : GameDefine {
                 objPresent.SetActive(true);
         } else {
             if(cards.Count > 0) {
-                CardManager tmpCardMgr = cards[cards.Count - 1];
-                if (tmpCardMgr.Idx == cardMgr.Idx) {
+                if (cards[cards.Count - 1].Idx == cardMgr.Idx) {
                     animator.SetTrigger("BoxContain");
                     RefreshCard();
                 }
