@@ -11,24 +11,24 @@ public class iTweenMove : MonoBehaviour {
 	
 	}
 	
-	public void Move(float x,float y,GameObject target,string fuction)
+	public void Move(float x,float y,GameObject target,string onComplete)
 	{
 		iTween.MoveTo(gameObject, iTween.Hash ("x",x, "y",y,
 		                                       "time", 1.0f,
 		                                       "easetype", iTween.EaseType.easeOutCubic,
-		                                       "oncomplete", fuction,
+		                                       "oncomplete", onComplete,
 		                                       "oncompletetarget", target,
 		                                       "islocal",true,
 		                                       "movetopath",false
 		                                       ) );
 	}
 	
-	public void Move(Vector3[] movePath,GameObject target,string fuction)
+	public void Move(Vector3[] movePath,GameObject target,string onComplete)
 	{
 		iTween.MoveTo (gameObject, iTween.Hash ("path",movePath,
 		                                        "speed",2000,
 		                                        "easetype", iTween.EaseType.linear,
-		                                        "oncomplete", fuction,
+		                                        "oncomplete", onComplete,
 		                                        "oncompletetarget", target,
 		                                        "islocal", true,
 		                                        "movetopath",false
