@@ -8,9 +8,9 @@ public class EffectMoveMissile : MonoBehaviour {
 	public void Fire( Vector3 from , Vector3 to  )
 	{
 		// Turns the missile to face the target in 2D, from an angle in 0 to 360 degrees.
-		Vector2 vector = (Vector2)(to - from);
-		float r = Mathf.Atan2(vector.y, vector.x);
-		float angle = r * (180 / Mathf.PI);
+		Vector2 direction = (Vector2)(to - from);
+		float radians = Mathf.Atan2(direction.y, direction.x);
+		float angle = radians * (180 / Mathf.PI);
 
         if (angle < 0f)
 		{
@@ -24,16 +24,16 @@ public class EffectMoveMissile : MonoBehaviour {
 
 		this.transform.localEulerAngles = new Vector3 ( 0, 0, angle );
 
-		Vector3[] phases;
+		Vector3[] path;
 
-		phases = new Vector3[3];
-		phases[0] = from;
-		phases[1] = middle;
-		phases[2] = to;
+		path = new Vector3[3];
+		path[0] = from;
+		path[1] = middle;
+		path[2] = to;
 
 		// When the path finishes, FinishEffectMissile is called on Target, so Target must have
 		// that method.
-		iTween.MoveTo(this.gameObject, iTween.Hash("path",phases, "time", 0.8f, "easetype", iTween.EaseType.linear, "oncomplete", "FinishEffectMissile", "oncompletetarget", Target, "islocal", true, "movetopath", false));
+		iTween.MoveTo(this.gameObject, iTween.Hash("path",path, "time", 0.8f, "easetype", iTween.EaseType.linear, "oncomplete", "FinishEffectMissile", "oncompletetarget", Target, "islocal", true, "movetopath", false));
 		iTween.ScaleFrom (this.gameObject, iTween.Hash ("scale", Vector3.one * 1.3f, "time", 0.6f, "easetype", iTween.EaseType.linear));
 	}
 
