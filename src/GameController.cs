@@ -222,15 +222,15 @@ public class GameController : BaseController
 	bool loadMapData(int subIdx)
 	{
 		// The server test menu plays the layout it downloaded.
-		byte[] mapData = GameDataManager.Instance.GamePlayMode == GamePlayMode.TestServerMode ? GameDataManager.Instance.NetMapData : MapDataManager.Instance.LoadMapData (GameDataManager.Instance.MapIdx, subIdx, GameDataManager.Instance.GameMapInfo.MaxGameCnt);
+		byte[] mapBytes = GameDataManager.Instance.GamePlayMode == GamePlayMode.TestServerMode ? GameDataManager.Instance.NetMapData : MapDataManager.Instance.LoadMapData (GameDataManager.Instance.MapIdx, subIdx, GameDataManager.Instance.GameMapInfo.MaxGameCnt);
 
-		if (mapData != null) 
+		if (mapBytes != null) 
 		{
 			int idx = 0;
 
 			// A layout must be exactly 1800 Int16 values (3600 bytes), stored floor, then row,
 			// then column.
-			if (mapData.Length == (GameDefine.MAX_MAP_TOTAL_ARRAY_CNT * 2)) 
+			if (mapBytes.Length == (GameDefine.MAX_MAP_TOTAL_ARRAY_CNT * 2)) 
 			{
 				for(int layer = 0; layer < GameDefine.MAP_FLOOR; layer++)
 				{
@@ -240,7 +240,7 @@ public class GameController : BaseController
 						{
 							// BitConverter follows the machine's byte order, so the stored format
 							// relies on matching endianness.
-							int cardType = System.BitConverter.ToInt16(mapData, idx * 2);
+							int cardType = System.BitConverter.ToInt16(mapBytes, idx * 2);
 
 							this.mapData[layer, height, width] = cardType;
 
@@ -271,13 +271,13 @@ public class GameController : BaseController
 	/// </summary>
 	bool loadMapDataId(string mapId)
 	{
-		byte[] mapData = MapDataManager.Instance.LoadMapIdData (mapId);
+		byte[] mapBytes = MapDataManager.Instance.LoadMapIdData (mapId);
 
-		if (mapData != null) 
+		if (mapBytes != null) 
 		{
 			int idx = 0;
 
-			if (mapData.Length == (GameDefine.MAX_MAP_TOTAL_ARRAY_CNT * 2)) 
+			if (mapBytes.Length == (GameDefine.MAX_MAP_TOTAL_ARRAY_CNT * 2)) 
 			{
 				for(int layer = 0; layer < GameDefine.MAP_FLOOR; layer++)
 				{
@@ -285,7 +285,7 @@ public class GameController : BaseController
 					{
 						for(int width = 0; width < GameDefine.MAP_WIDTH; width++)
 						{
-							int cardType = System.BitConverter.ToInt16(mapData, idx * 2);
+							int cardType = System.BitConverter.ToInt16(mapBytes, idx * 2);
 
 							this.mapData[layer, height, width] = cardType;
 
