@@ -1025,23 +1025,23 @@ public class GameBoardManager : GameDefine
         bool isFind = false;
 		for (int index = 0; index < MAX_MAP_TOTAL_ARRAY_CNT; ++index)
         {
-            CardManager cardMgr3 = GetIdxCardManager(index);
-            if (IsLiveCard(cardMgr3) && cardMgr.Idx != cardMgr3.Idx)
+            CardManager matchCardMgr = GetIdxCardManager(index);
+            if (IsLiveCard(matchCardMgr) && cardMgr.Idx != matchCardMgr.Idx)
             {
-                if (cardMgr3.IsGoldMode) { continue; }
+                if (matchCardMgr.IsGoldMode) { continue; }
 
-                if (cardMgr.CardNum == cardMgr3.CardNum || (cardMgr.IsSeasonCard && cardMgr3.IsSeasonCard))
+                if (cardMgr.CardNum == matchCardMgr.CardNum || (cardMgr.IsSeasonCard && matchCardMgr.IsSeasonCard))
                 {
                     isFind = true;
-                    if (cardMgr3.IsIceCard || cardMgr3.IsIce2Card)
+                    if (matchCardMgr.IsIceCard || matchCardMgr.IsIce2Card)
                     {
-                        cardMgr3.CardType = CardType.CARD_NORMAL;
+                        matchCardMgr.CardType = CardType.CARD_NORMAL;
                     }
                     ++missileCnt;
-                    DestroyCard(cardMgr3, CardState.CARD_DESTROY);
+                    DestroyCard(matchCardMgr, CardState.CARD_DESTROY);
                     // The first missile flies from cardMgr2 when it is given, otherwise from
                     // cardMgr1.
-                    GameEffectManager.Instance.EffectMissileMove(cardMgr3, gameObject, cardMgr2 == null ? cardMgr1 : cardMgr2);
+                    GameEffectManager.Instance.EffectMissileMove(matchCardMgr, gameObject, cardMgr2 == null ? cardMgr1 : cardMgr2);
                     break;
                 }
             }
@@ -1070,21 +1070,21 @@ public class GameBoardManager : GameDefine
         {
             for (int index = 0; index < MAX_MAP_TOTAL_ARRAY_CNT; ++index)
             {
-                CardManager cardMgr2 = GetIdxCardManager(index);
-                if (IsLiveCard(cardMgr2) && cardMgr2.IsGoldMode == false)
+                CardManager matchCardMgr = GetIdxCardManager(index);
+                if (IsLiveCard(matchCardMgr) && matchCardMgr.IsGoldMode == false)
                 {
-					if (cardMgr.Idx != cardMgr2.Idx)
+					if (cardMgr.Idx != matchCardMgr.Idx)
                     {
-						if (cardMgr.CardNum == cardMgr2.CardNum || (cardMgr.IsSeasonCard && cardMgr2.IsSeasonCard))
+						if (cardMgr.CardNum == matchCardMgr.CardNum || (cardMgr.IsSeasonCard && matchCardMgr.IsSeasonCard))
 						{
 							isFind = true;
-							if (cardMgr2.IsIceCard || cardMgr2.IsIce2Card)
+							if (matchCardMgr.IsIceCard || matchCardMgr.IsIce2Card)
 							{
-								cardMgr2.CardType = CardType.CARD_NORMAL;
+								matchCardMgr.CardType = CardType.CARD_NORMAL;
 							}
 							++missileCnt;
-							DestroyCard(cardMgr2, CardState.CARD_DESTROY);
-							GameEffectManager.Instance.EffectHammer(cardMgr2, gameObject);
+							DestroyCard(matchCardMgr, CardState.CARD_DESTROY);
+							GameEffectManager.Instance.EffectHammer(matchCardMgr, gameObject);
 							break;
 						}
 					}
@@ -1349,25 +1349,25 @@ public class GameBoardManager : GameDefine
                             // 힌트 존재
                             if (hintData != null)
                             {
-								CardManager cardMgr2 = GetIdxCardManager(hintData.HintIdx1);
-								CardManager cardMgr3 = GetIdxCardManager(hintData.HintIdx2);
+								CardManager hintCardMgr1 = GetIdxCardManager(hintData.HintIdx1);
+								CardManager hintCardMgr2 = GetIdxCardManager(hintData.HintIdx2);
 								bool isHint = false;
-								if (cardMgr2 != null && cardMgr2.Idx == cardMgr1.Idx) { isHint = true; }
-								if (cardMgr3 != null && cardMgr3.Idx == cardMgr1.Idx) { isHint = true; }
+								if (hintCardMgr1 != null && hintCardMgr1.Idx == cardMgr1.Idx) { isHint = true; }
+								if (hintCardMgr2 != null && hintCardMgr2.Idx == cardMgr1.Idx) { isHint = true; }
 								// Tapping either hinted card clears the hinted pair directly,
 								// without a second tap.
 								if (isHint)
 								{
                                     if (cardMgr1.IsStoneHammerCard)
                                     {
-										DestroySelectCard(cardMgr2, cardMgr3);
-										if (cardMgr2.Idx == cardMgr1.Idx) { CheckDestroyStoneCard(cardMgr3); }
-										else { CheckDestroyStoneCard(cardMgr2); }
+										DestroySelectCard(hintCardMgr1, hintCardMgr2);
+										if (hintCardMgr1.Idx == cardMgr1.Idx) { CheckDestroyStoneCard(hintCardMgr2); }
+										else { CheckDestroyStoneCard(hintCardMgr1); }
 										ClearSelectInfo(true);
 										return null;
 									}
 
-									DestroySelectCard(cardMgr2, cardMgr3);
+									DestroySelectCard(hintCardMgr1, hintCardMgr2);
                                     if (cardMgr1.IsKeyBronzeCard)
                                     {
                                         DestroyAllTypeCard(CardType.CARD_BUNDLE_BRONZE);
@@ -1382,13 +1382,13 @@ public class GameBoardManager : GameDefine
                                     }
                                     else if (cardMgr1.IsIceBarCard)
                                     {
-                                        DestroyIceBar(cardMgr2, cardMgr3);
+                                        DestroyIceBar(hintCardMgr1, hintCardMgr2);
                                     }
                                     else if (cardMgr1.IsIceBar2Card)
                                     {
                                         // The double ice bar fires two missiles.
-                                        DestroyIceBar(cardMgr2, cardMgr3);
-										DestroyIceBar(cardMgr2, cardMgr3);
+                                        DestroyIceBar(hintCardMgr1, hintCardMgr2);
+										DestroyIceBar(hintCardMgr1, hintCardMgr2);
 									}
 									ClearSelectInfo(true);
 									return null;
