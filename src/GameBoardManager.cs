@@ -78,10 +78,10 @@ public class GameBoardManager : GameDefine
         {
             if(_prevSelectCardIdx != value)
             {
-                CardManager curCardMgr = GetIdxCardManager(_prevSelectCardIdx);
-				if(curCardMgr != null)
+                CardManager prevCardMgr = GetIdxCardManager(_prevSelectCardIdx);
+				if(prevCardMgr != null)
 				{
-					curCardMgr.TouchCard(false);
+					prevCardMgr.TouchCard(false);
 				}
 			}
 
@@ -1310,7 +1310,7 @@ public class GameBoardManager : GameDefine
     CardManager CheckTouchCard(Vector3 position, List<RaycastResult> raycastResults)
     {
 		int raycastCnt = 0;
-		float minValue = 0f;
+		float minDistance = 0f;
 		CardManager findCardMgr = null;
 		CardManager prevCardMgr = GetIdxCardManager(PrevSelectCardIdx);
 
@@ -1493,16 +1493,16 @@ public class GameBoardManager : GameDefine
 							if (findCardMgr == null)
 							{
 								findCardMgr = cardMgr1;
-								minValue = distance;
+								minDistance = distance;
 							}
 							else
 							{
 								// Among overlapping hits, the card whose centre is closest to the
 								// pointer wins.
-								if (minValue > distance)
+								if (minDistance > distance)
 								{
 									findCardMgr = cardMgr1;
-									minValue = distance;
+									minDistance = distance;
 								}
 							}
 						}
@@ -1548,8 +1548,8 @@ public class GameBoardManager : GameDefine
         gameHintMgr.ClearHint();
 
         int max = MAX_MAP_TOTAL_ARRAY_CNT;
-        int countCardCnt = 0;
-        int countMergeCard = 0;
+        int freeCardCnt = 0;
+        int touchCardCnt = 0;
 
         touchEnableCount = 0;
 
@@ -1564,7 +1564,7 @@ public class GameBoardManager : GameDefine
                 // 카드가 터지거나 또는 비어 있는 카드가 아닌 경우
                 if (IsTouchCard(cardMgr1))
                 {
-                    countMergeCard++;
+                    touchCardCnt++;
 
                     if (IsTopEmptyCard(cardMgr1))
                     {
@@ -1637,7 +1637,7 @@ public class GameBoardManager : GameDefine
                             // 카드 양쪽에 닿아 있는 경우 아무것도 못함
                             if (IsSideCardCnt(cardMgr1) < 2)
                             {
-                                ++countCardCnt;
+                                ++freeCardCnt;
 
                                 if (cardMgr1.IsNormalCard || cardMgr1.IsQuestionCard)
                                 {
@@ -1704,7 +1704,7 @@ public class GameBoardManager : GameDefine
 
         // These decisions are skipped while the hammer is armed, when nothing can be touched, or
         // when the board is already clearing itself.
-        if (!gameItem1.ItemPressed && countMergeCard > 0 && !isDestroyAllCard)
+        if (!gameItem1.ItemPressed && touchCardCnt > 0 && !isDestroyAllCard)
         {
 			if (bonusGemType != GemBonusType.NONE)
             {
@@ -1725,7 +1725,7 @@ public class GameBoardManager : GameDefine
                     {
 						// If exactly one free card is left, offer the hammer last chance when it
 						// could hit something; otherwise the game is over.
-						if (countCardCnt == 1)
+						if (freeCardCnt == 1)
 						{
 							if (touchEnableCount > 0)
 							{
