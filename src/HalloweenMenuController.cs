@@ -136,25 +136,25 @@ public class HalloweenMenuController : BaseController
         // Under a minute left is shown as 1 minute.
         if (this.es > 0f && dic != null) {
             string text = TextManager.Instance.GetText(TextTypeEnum.Text_17_1);
-            int num = 60;
-            int num2 = 60 * num;
-            int num3 = 24 * num2;
-            int num4 = (int)this.es;
-            int num5 = num4 / num3;
-            int num6 = num4 % num3 / num2;
-            int num7 = num4 % num3 % num2 / num;
+            int minute = 60;
+            int hour = 60 * minute;
+            int day = 24 * hour;
+            int secondsLeft = (int)this.es;
+            int days = secondsLeft / day;
+            int hours = secondsLeft % day / hour;
+            int minutes = secondsLeft % day % hour / minute;
 
-            if (num5 > 0) {
-                text = text + " " + string.Format(TextManager.Instance.GetText(TextTypeEnum.Text_17_2), num5);
-                text = text + " " + string.Format(TextManager.Instance.GetText(TextTypeEnum.Text_17_3), num6);
-                text = text + " " + string.Format(TextManager.Instance.GetText(TextTypeEnum.Text_17_4), num7);
+            if (days > 0) {
+                text = text + " " + string.Format(TextManager.Instance.GetText(TextTypeEnum.Text_17_2), days);
+                text = text + " " + string.Format(TextManager.Instance.GetText(TextTypeEnum.Text_17_3), hours);
+                text = text + " " + string.Format(TextManager.Instance.GetText(TextTypeEnum.Text_17_4), minutes);
             }
-            else if (num6 > 0) {
-                text = text + " " + string.Format(TextManager.Instance.GetText(TextTypeEnum.Text_17_3), num6);
-                text = text + " " + string.Format(TextManager.Instance.GetText(TextTypeEnum.Text_17_4), num7);
+            else if (hours > 0) {
+                text = text + " " + string.Format(TextManager.Instance.GetText(TextTypeEnum.Text_17_3), hours);
+                text = text + " " + string.Format(TextManager.Instance.GetText(TextTypeEnum.Text_17_4), minutes);
             }
-            else if (num7 > 0) {
-                text = text + " " + string.Format(TextManager.Instance.GetText(TextTypeEnum.Text_17_4), num7);
+            else if (minutes > 0) {
+                text = text + " " + string.Format(TextManager.Instance.GetText(TextTypeEnum.Text_17_4), minutes);
             }
             else {
                 text = text + " " + string.Format(TextManager.Instance.GetText(TextTypeEnum.Text_17_4), 1);
@@ -164,27 +164,27 @@ public class HalloweenMenuController : BaseController
 
             // The reply must hold a "me" entry with an int "rnk" and a string "scr", or the casts
             // throw.
-            Dictionary<string, object> dictionary = (Dictionary<string, object>)dic["me"];
-            int num8 = (int)dictionary["rnk"];
+            Dictionary<string, object> me = (Dictionary<string, object>)dic["me"];
+            int rank = (int)me["rnk"];
 
             textMyRank.text = string.Empty;
             // Ranks 1 to 3 get medal art. Other ranks show the skull art with the number. A rank
             // of 0 or below means unranked and shows "--".
-            if (num8 == 1) {
+            if (rank == 1) {
                 imgRank.sprite = GetSprite("rank1");
             }
-            else if (num8 == 2) {
+            else if (rank == 2) {
                 imgRank.sprite = GetSprite("rank2");
             }
-            else if (num8 == 3) {
+            else if (rank == 3) {
                 imgRank.sprite = GetSprite("rank3");
             }
             else {
                 imgRank.sprite = GetSprite("rank_skel");
-                this.textMyRank.text = string.Empty + num8;
+                this.textMyRank.text = string.Empty + rank;
             }
-            if (num8 > 0) {
-                this.textMyScore.text = (string)dictionary["scr"];
+            if (rank > 0) {
+                this.textMyScore.text = (string)me["scr"];
             }
             else {
                 this.textMyScore.text = "--";
@@ -213,12 +213,11 @@ public class HalloweenMenuController : BaseController
     }
 
     public void OnClickBtnEasyMode() {
-        bool on = true;
         SoundManager.Instance.PlayEffect(SoundEType.PS_EFFECT_41);
         if (GameDataManager.Instance.GetItemCnt(ItemType.Easy) > 0) {
             // XOR with true flips the toggle. It only runs with items in stock; otherwise the shop
             // opens.
-            GameDataManager.Instance.IsEasyMode ^= on;
+            GameDataManager.Instance.IsEasyMode ^= true;
             this.RefreshShopData();
         }
         else
@@ -226,10 +225,9 @@ public class HalloweenMenuController : BaseController
     }
 
     public void OnClickBtnGlassMode() {
-        bool on = true;
         SoundManager.Instance.PlayEffect(SoundEType.PS_EFFECT_41);
         if (GameDataManager.Instance.GetItemCnt(ItemType.Glass) > 0) {
-            GameDataManager.Instance.UseGlasses ^= on;
+            GameDataManager.Instance.UseGlasses ^= true;
             this.RefreshShopData();
         }
         else
@@ -237,10 +235,9 @@ public class HalloweenMenuController : BaseController
     }
 
     public void OnClickBtnPlusTime() {
-        bool on = true;
         SoundManager.Instance.PlayEffect(SoundEType.PS_EFFECT_41);
         if (GameDataManager.Instance.GetItemCnt(ItemType.PlusTime) > 0) {
-            GameDataManager.Instance.UsePlusTime ^= on;
+            GameDataManager.Instance.UsePlusTime ^= true;
             this.RefreshShopData();
         }
         else
@@ -440,9 +437,9 @@ public class HalloweenMenuController : BaseController
     /// hides only after the rank reply or a failure.
     /// </summary>
     public void RecvSuccess(Dictionary<string, object> dic) {
-        RequestType Type = csNetworkManager.Instance.Type;
+        RequestType requestType = csNetworkManager.Instance.Type;
 
-        if (Type == RequestType._spd_info) {
+        if (requestType == RequestType._spd_info) {
 
             ws = (int)dic["ws"];
             // "es" is the seconds left in the event; Update counts it down.
@@ -453,7 +450,7 @@ public class HalloweenMenuController : BaseController
 
             RequestRank();
         }
-        else if (Type == RequestType._spd_rnk) {
+        else if (requestType == RequestType._spd_rnk) {
 
             GameDataManager.Instance.SetNetHalloweenRankListData(dic);
 
