@@ -78,7 +78,7 @@ public class MainController : BaseController {
 
 	}
 
-	private void StrarGoogleLogin() 
+	private void StartGoogleLogin() 
 	{
 		if (GPGSControlManager.Instance.IsLogin) 
 		{
@@ -248,19 +248,19 @@ public class MainController : BaseController {
 
 		if (requestType == RequestType._ver)
 		{
-			VersionData verionData = new VersionData (dic);
-			verionData.ShowLog ();
+			VersionData versionData = new VersionData (dic);
+			versionData.ShowLog ();
 
 			System.Version serverVersion = new System.Version ();
 			System.Version localVersion = new System.Version (Application.version);
 
 			#if UNITY_ANDROID
-			serverVersion = new System.Version (verionData.AndroidVersion);
+			serverVersion = new System.Version (versionData.AndroidVersion);
 			#endif
 
-			int stageCnt = int.Parse (verionData.StageCount.Replace (".", string.Empty));
+			int stageCnt = int.Parse (versionData.StageCount.Replace (".", string.Empty));
 
-			if ("test".Equals (verionData.mode))
+			if ("test".Equals (versionData.mode))
 			{
 				objButtonTest.SetActive (true);
 			}
@@ -278,7 +278,7 @@ public class MainController : BaseController {
 				GameDataManager.Instance.MaxGameStage = GameDefine.MAX_STAGE_CNT;
 			}
 
-			GameDataManager.Instance.HalloweenModeYN = verionData.spd;
+			GameDataManager.Instance.HalloweenModeYN = versionData.spd;
 
 			if (serverVersion > localVersion)
 			{
@@ -292,7 +292,7 @@ public class MainController : BaseController {
 			}
 			else
 			{
-				StrarGoogleLogin ();
+				StartGoogleLogin ();
 			}
 		}
 		else if (requestType == RequestType.id)
