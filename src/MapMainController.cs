@@ -20,9 +20,9 @@ public class MapMainController : GameDefine
 	private RectTransform 	cloudRectTransform 		= null;
 	private Vector3 		prevPosition 			= Vector3.zero;
 	private int				mapPosition				= -1;
-	private int				srollAreaY				= 0;
+	private int				scrollAreaY				= 0;
 
-	private int toatalMapHeight = 0;
+	private int totalMapHeight = 0;
 	private int screenHeight = 0;
 
 	void Awake()
@@ -42,10 +42,10 @@ public class MapMainController : GameDefine
 		// The extra background covers the top past the last area.
 		int totalBgCnt = endStage * GameDefine.STAGE_BG_CNT + 1;
 
-		toatalMapHeight = totalBgCnt * BG_IMG_HEIGHT;
+		totalMapHeight = totalBgCnt * BG_IMG_HEIGHT;
 
-		// Largest scroll offset; content y stays between -srollAreaY and 0.
-		srollAreaY = toatalMapHeight - screenHeight;
+		// Largest scroll offset; content y stays between -scrollAreaY and 0.
+		scrollAreaY = totalMapHeight - screenHeight;
 
 		// Set ScrollView Size
 		Vector2 scrollViewSize = scrollViewRectTransform.sizeDelta;
@@ -57,7 +57,7 @@ public class MapMainController : GameDefine
 		// content의 실제 사이즈를 확대 또는 축소하는 방법이다.
 		Vector2 contentSize = contentRectTransform.sizeDelta;
 		contentSize.x = 640;
-		contentSize.y = toatalMapHeight; // 원하는 천체 맵 사이즈 입력
+		contentSize.y = totalMapHeight; // 원하는 천체 맵 사이즈 입력
 		contentRectTransform.sizeDelta = contentSize;
 		contentRectTransform.anchoredPosition = new Vector2 (0, 0);
 
@@ -95,9 +95,9 @@ public class MapMainController : GameDefine
 		// Centres the given icon on screen, then clamps to the scroll range.
 		int position = -(getIconPosY(idx) - screenHeight / 2);
 
-		if (position < -srollAreaY) 
+		if (position < -scrollAreaY) 
 		{
-			position = -srollAreaY;
+			position = -scrollAreaY;
 		} 
 		else if (position > 0)
 		{
@@ -186,17 +186,17 @@ public class MapMainController : GameDefine
 			for (int i = 0; i < mapBgCtrs.Count; i++) 
 			{
 				int changeBGIdx = iconPos + i;
-				bool isChange = false;
+				bool isShown = false;
 				for (int j = 0; j < mapBgCtrs.Count; j++) 
 				{
 					if (mapBgCtrs[j].MapBgIdx == changeBGIdx) 
 					{
-						isChange = true;
+						isShown = true;
 						break;
 					}
 				}
 
-				if (!isChange) 
+				if (!isShown) 
 				{
 					for (int j = 0; j < mapBgCtrs.Count; j++) 
 					{
@@ -213,7 +213,7 @@ public class MapMainController : GameDefine
 
 			mapPosition = pos;
 
-			int prev_pos = mapPosition / STAGE_BG_CNT;
+			int cloudArea = mapPosition / STAGE_BG_CNT;
 
 			// Within an area the cloud moves to the next boundary once two backgrounds have
 			// scrolled in.
@@ -222,11 +222,11 @@ public class MapMainController : GameDefine
 			} 
 			else 
 			{
-				prev_pos += 1;
+				cloudArea += 1;
 			}
 
 			// The lock cloud shows when the area past the cloud is beyond PlayStage.
-			if (prev_pos * STAGE_ICON_CNT > GameDataManager.Instance.PlayStage)
+			if (cloudArea * STAGE_ICON_CNT > GameDataManager.Instance.PlayStage)
 			{
 				objCloudLock.SetActive (true);
 			}
@@ -237,7 +237,7 @@ public class MapMainController : GameDefine
 
 			int y = 130;
 
-			cloudRectTransform.anchoredPosition = new Vector2 (0, prev_pos * (STAGE_BG_CNT * MAP_BG_HEIGHT) - y);
+			cloudRectTransform.anchoredPosition = new Vector2 (0, cloudArea * (STAGE_BG_CNT * MAP_BG_HEIGHT) - y);
 		}
 	}
 
