@@ -259,14 +259,14 @@ public class MenuController : BaseController
         yield return new WaitForSeconds(1f);
         // The stage number that opens the treasure shop instead of the usual popup: 10 in story
         // mode and 20 in cave mode.
-        int minCount = 10;
+        int treasureStage = 10;
 
         if (GameDataManager.Instance.GamePlayMode.Equals(GamePlayMode.StroyMode))
-            minCount = 10;
+            treasureStage = 10;
         else if (GameDataManager.Instance.GamePlayMode.Equals(GamePlayMode.StroyCaveMode))
-            minCount = 20;
+            treasureStage = 20;
 
-        if (GameDataManager.Instance.PlayStage == minCount)
+        if (GameDataManager.Instance.PlayStage == treasureStage)
         {
             PopupManager.Instance.ShowTreasureShop(this.gameObject);
         }
