@@ -35,8 +35,8 @@ public class MapBgController : GameDefine {
 	public void Refresh(int idx)
 	{
 		// Index 23 gives team 2 and stage 3; team wraps through gameBgIdx every 11 teams.
-		int team = idx / 10;
-		int stage = idx % 10;
+		int team = idx / STAGE_BG_CNT;
+		int stage = idx % STAGE_BG_CNT;
 		team = gameBgIdx [team % 11] + 1;
 		string name = string.Format("_Textures/Map/m_{0:D}_{1:D}", team, stage);
 
