@@ -30,7 +30,7 @@ public class MapCloudManager : MonoBehaviour {
 		// Past -450 the cloud wraps to x 450 at a new random height and speed.
 		if (position.x < -450) 
 		{
-			generator ();
+			WrapAround ();
 		} 
 		else
 		{
@@ -38,7 +38,7 @@ public class MapCloudManager : MonoBehaviour {
 		}
 	}
 
-	private void generator()
+	private void WrapAround()
 	{
 		speed = csRandom.getRandom (1) + 2;
 		speed = speed * 40;
