@@ -151,19 +151,19 @@ public class GameResultSuccessPopup : GameDataDefine
                         // Scans upward from the start index and takes the first treasure
                         // addTreasure accepts; indexes below the start are never tried, so if none
                         // is accepted no present is shown.
-                        for (int j2 = forceTreasureForFirst; j2 < TREASURE_COUNT; j2++)
+                        for (int treasureIdx = forceTreasureForFirst; treasureIdx < TREASURE_COUNT; treasureIdx++)
                         {
-                            if (GameDataManager.Instance.addTreasure(j2))
+                            if (GameDataManager.Instance.addTreasure(treasureIdx))
                             {
-                                csDebug.d(string.Format("######### {0} 번 유물획득",j2));
-                                imgItem.sprite = GetSpriteCard (string.Format("tc_{0:D2}_l",j2+1));
+                                csDebug.d(string.Format("######### {0} 번 유물획득",treasureIdx));
+                                imgItem.sprite = GetSpriteCard (string.Format("tc_{0:D2}_l",treasureIdx+1));
                                 objTreasure.SetActive(true);
                                 isGetPresent = true;
                                 
-                                int currentCount = GameDataManager.Instance.getTreasureCount(j2);
+                                int currentCount = GameDataManager.Instance.getTreasureCount(treasureIdx);
                                 // Slot 0 of treasureInfo for the current level is the count needed
                                 // to level up; 0 means the treasure is maxed.
-                                int totalCount = treasureInfo[j2, GameDataManager.Instance.getTreasureLevel(j2), 0];
+                                int totalCount = treasureInfo[treasureIdx, GameDataManager.Instance.getTreasureLevel(treasureIdx), 0];
 
                                 // Gauge is 130 wide at full, e.g. 3 of 5 gives 78. A total of 0
                                 // makes this divide by zero, which the next check overwrites with
@@ -187,17 +187,17 @@ public class GameResultSuccessPopup : GameDataDefine
                                 
                                 // Treasure names are text entries laid out in order from 61, one
                                 // per treasure index.
-                                presentHelp.text = string.Format("<color=#fce95f>{0}</color>",TextManager.Instance.GetText((TextTypeEnum)(61+j2)));
+                                presentHelp.text = string.Format("<color=#fce95f>{0}</color>",TextManager.Instance.GetText(TextTypeEnum.Text_7_3 + treasureIdx));
 
                                 
                                 for (j=0; j<infoStars.Count; j++)
                                 {
                                     // A level slot needing more than 0 is a real level and gets a
                                     // star, lit if already reached; zero-count slots are hidden.
-                                    if (treasureInfo[j2, j, 0] > 0)
+                                    if (treasureInfo[treasureIdx, j, 0] > 0)
                                     {
                                         infoStars[j].gameObject.SetActive(true);
-                                        if (GameDataManager.Instance.getTreasureLevel(j2) > j)
+                                        if (GameDataManager.Instance.getTreasureLevel(treasureIdx) > j)
                                         {
                                             infoStars[j].sprite = starOn;
                                         }

@@ -99,7 +99,7 @@ public class TreasureShopPopup : GameDataDefine
 		gageRectTransform.sizeDelta = sizeDelta;
 		gageRectTransform.anchoredPosition = new Vector2(1, 0);
 
-		textItemName.text = TextManager.Instance.GetText((TextTypeEnum)(60 + 1 + menuIdx));
+		textItemName.text = TextManager.Instance.GetText(TextTypeEnum.Text_7_3 + menuIdx);
 		textUpgrade.text = TextManager.Instance.GetText(TextTypeEnum.Text_7_2);
 		imgItem.sprite  = GetSpriteCard(string.Format("tc_{0:D2}", menuIdx + 1)); 	
 		
