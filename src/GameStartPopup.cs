@@ -183,11 +183,9 @@ public class GameStartPopup : MonoBehaviour{
 	/// without an item.
 	/// </summary>
 	public void OnClickBtnEasyMode(){
-		bool tmpMode = true;
-		
 		SoundManager.Instance.PlayEffect(SoundEType.PS_EFFECT_41);
 		if(GameDataManager.Instance.GetItemCnt(ItemType.Easy) > 0){
-			GameDataManager.Instance.IsEasyMode ^= tmpMode;
+			GameDataManager.Instance.IsEasyMode ^= true;
 			RefreshShopData();
 		}else{
 			PopupManager.Instance.ShowItemShop(ItemType.Easy, gameObject);
@@ -195,11 +193,9 @@ public class GameStartPopup : MonoBehaviour{
 	}
 
 	public void OnClickBtnGlassMode(){
-		bool tmpMode = true;
-		
 		SoundManager.Instance.PlayEffect(SoundEType.PS_EFFECT_41);
 		if(GameDataManager.Instance.GetItemCnt(ItemType.Glass) > 0){
-			GameDataManager.Instance.UseGlasses ^= tmpMode;
+			GameDataManager.Instance.UseGlasses ^= true;
 			RefreshShopData();
 		}else{
 			PopupManager.Instance.ShowItemShop(ItemType.Glass, gameObject);
@@ -207,11 +203,9 @@ public class GameStartPopup : MonoBehaviour{
 	}
 
 	public void OnClickBtnPlusTime(){
-		bool tmpMode = true;
-		
 		SoundManager.Instance.PlayEffect(SoundEType.PS_EFFECT_41);
 		if(GameDataManager.Instance.GetItemCnt(ItemType.PlusTime) > 0){
-			GameDataManager.Instance.UsePlusTime ^= tmpMode;
+			GameDataManager.Instance.UsePlusTime ^= true;
 			RefreshShopData();
 		}else{
 			PopupManager.Instance.ShowItemShop(ItemType.PlusTime, gameObject);

@@ -20,7 +20,6 @@ public class SettingPopup : UnityEngine.MonoBehaviour
 		textVersion.text = Application.version;
 		textId.text = GameDataManager.Instance.UserId;
 
-		int speed = csPlayerPrefs.GetOptionBooster();
 		speeds[csPlayerPrefs.GetOptionBooster()].isOn = true;
 
 		Refresh();
@@ -44,9 +43,8 @@ public class SettingPopup : UnityEngine.MonoBehaviour
 
     public void OnClicBtnBgm()
     {
-		bool boolReal = true;
 		bool bgm = csPlayerPrefs.GetOptionBgm();
-		bgm ^= boolReal;
+		bgm ^= true;
 		SoundManager.Instance.OPTION_BGM = bgm;
 		csPlayerPrefs.SetOptionBgm(bgm);
 
@@ -60,9 +58,8 @@ public class SettingPopup : UnityEngine.MonoBehaviour
 
 	public void OnClicBtnEffect()
 	{
-		bool boolReal = true;
 		bool eff = csPlayerPrefs.GetOptionEffect();
-		eff ^= boolReal;
+		eff ^= true;
 		SoundManager.Instance.OPTION_EFFECT = eff;
 		csPlayerPrefs.SetOptionEffect(eff);
 		SoundManager.Instance.PlayEffect(SoundEType.PS_EFFECT_41);
