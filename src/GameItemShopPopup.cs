@@ -144,7 +144,7 @@ public class GameItemShopPopup : GameDataDefine
 		SoundManager.Instance.PlayEffect( SoundEType.PS_EFFECT_41 );
 		if ( isOk )
 		{
-			PopupManager.Instance.ShowBaseShop(1);
+			PopupManager.Instance.ShowBaseShop(SHOP_ITEM_TYPE.TYPE_DIA);
 		}
 	}
 

@@ -112,7 +112,7 @@ public class GameLastChanceTimePopup : MonoBehaviour
 		SoundManager.Instance.PlayEffect( SoundEType.PS_EFFECT_41 );
 		if ( isOk )
 		{
-			PopupManager.Instance.ShowBaseShop(1);
+			PopupManager.Instance.ShowBaseShop(SHOP_ITEM_TYPE.TYPE_DIA);
 		}
 	}
 

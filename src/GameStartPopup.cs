@@ -274,7 +274,7 @@ public class GameStartPopup : MonoBehaviour{
 	public void OnFunctionBuyHeart(bool isOk){
 		if(isOk){
 			// 팝업으로 초코렛 구매창 보여주기
-			PopupManager.Instance.ShowBaseShop(0);
+			PopupManager.Instance.ShowBaseShop(SHOP_ITEM_TYPE.TYPE_HEART);
 		}
 	}
 
