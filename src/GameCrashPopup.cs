@@ -97,9 +97,8 @@ public class GameCrashPopup : MonoBehaviour
 		postData.Add("data", csNetworkManager.Instance.Encrypt(orgData));
 
 		orgData = JsonFx.Json.JsonWriter.Serialize(postData);
-		var jsonData = orgData;
 
-		csNetworkManager.Instance.AddParam("jsonData", jsonData);
+		csNetworkManager.Instance.AddParam("jsonData", orgData);
 
 		csNetworkManager.Instance.Request(RequestType._use, null, string.Empty);
 	}

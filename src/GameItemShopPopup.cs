@@ -237,7 +237,7 @@ public class GameItemShopPopup : GameDataDefine
 		// "enc" = 1.
 		Dictionary<string, object> encData = new Dictionary<string, object>();
 
-		encData.Add( "enc", (int)1 );
+		encData.Add( "enc", 1 );
 		Dictionary<string, object> data = new Dictionary<string, object>();
 		data.Add("id", GameDataManager.Instance.UserId);
 		data.Add("type", type.ToString() );

@@ -74,7 +74,7 @@ public class GameLastChanceTimePopup : MonoBehaviour
 			RequestItemUse(1, needDia, GameDataManager.Instance.MapIdx+1 );
 			GameDataManager.Instance.DiaCount -= needDia;
 			// Both the live play time and the map info get the new value.
-			GameDataManager.Instance.PlayTime = (float)15;
+			GameDataManager.Instance.PlayTime = 15;
 			GameDataManager.Instance.GameMapInfo.PlayTime = 15;
 			PopupManager.Instance.DestoryPopup(this.gameObject);
 			GameDataManager.Instance.SaveGameData();
@@ -94,7 +94,7 @@ public class GameLastChanceTimePopup : MonoBehaviour
 		{
 			RequestItemUse(1, 5, GameDataManager.Instance.MapIdx+1 );
 			GameDataManager.Instance.DiaCount -= 5;
-			GameDataManager.Instance.PlayTime = (float)30;
+			GameDataManager.Instance.PlayTime = 30;
 			GameDataManager.Instance.GameMapInfo.PlayTime = 30;
 			PopupManager.Instance.DestoryPopup(this.gameObject);
 			GameDataManager.Instance.SaveGameData();
@@ -125,7 +125,7 @@ public class GameLastChanceTimePopup : MonoBehaviour
 
 		Dictionary<string, object> encData = new Dictionary<string, object>();
 
-		encData.Add( "enc", (int)1 );
+		encData.Add( "enc", 1 );
 		Dictionary<string, object> data = new Dictionary<string, object>();
 		data.Add("id", GameDataManager.Instance.UserId);
 		data.Add("type", type.ToString() );

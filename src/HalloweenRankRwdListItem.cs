@@ -50,7 +50,7 @@ public class HalloweenRankRwdListItem : MonoBehaviour
             MailType type = (MailType)((int)RankItem["itm"]);
             // Item names sit at consecutive text ids after Text_17_14, offset by the MailType
             // value; the same mapping is used in the present list.
-            textItem.text = TextManager.Instance.GetText((TextTypeEnum)(TextTypeEnum.Text_17_14 + (int)type));
+            textItem.text = TextManager.Instance.GetText(TextTypeEnum.Text_17_14 + (int)type);
             imgItem.sprite = parent.GetSpriteItem(type);
 
             // 보상 처리

@@ -73,7 +73,7 @@ public class UserInfoPopup : GameDefine {
             int curTime = (int)(csTimeUtil.GetCurrentTime() - useTime);
             if (curTime >= HEART_CHARGE_TIME) {
                 // 최대 하트 개수보다 많이 주지 못하게 한다.
-                int count = (int)(curTime / HEART_CHARGE_TIME);
+                int count = curTime / HEART_CHARGE_TIME;
                 if (5 <= (GameDataManager.Instance.HeartCount + count)) {
                     GameDataManager.Instance.HeartCount = 5;
                 }
