@@ -84,18 +84,17 @@ public class HalloweenRankPopup : GameDefine {
 		// The list is built half a second after opening; Cnt must not exceed ranks.Length.
 		yield return new WaitForSeconds(0.5f);
 		if(rankData != null){
-			int length = 0;
-			length = rankData.Cnt;
+			int length = rankData.Cnt;
 			for(int i = 0; i < length; i++){
-				GameObject presentItem = Instantiate(objListItem, Vector3.zero, Quaternion.identity);
-				HalloweenRankListItem item = presentItem.GetComponent<HalloweenRankListItem>();
+				GameObject objItem = Instantiate(objListItem, Vector3.zero, Quaternion.identity);
+				HalloweenRankListItem item = objItem.GetComponent<HalloweenRankListItem>();
 				item.Target = gameObject;
 				item.RankItem = rankData.ranks[i];
 				item.RankIdx = i;
-				presentItem.name = "RankItem_" + i;
-				presentItem.transform.SetParent(objPresentContainer.transform);
-				presentItem.transform.localScale = Vector3.one;
-				presentItem.transform.localPosition = Vector3.zero;
+				objItem.name = "RankItem_" + i;
+				objItem.transform.SetParent(objPresentContainer.transform);
+				objItem.transform.localScale = Vector3.one;
+				objItem.transform.localPosition = Vector3.zero;
 				items.Add(item);
 			}
 		}

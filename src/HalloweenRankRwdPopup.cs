@@ -32,20 +32,19 @@ public class HalloweenRankRwdPopup : GameDefine {
 
 	private void DrawRankList(Dictionary<string, object> dic){
 		if(dic != null){
-			int length = 0;
 			// The reply must hold a "rwd" array of entries; each becomes one row with its index.
 			Dictionary<string, object>[] arrRnk = (Dictionary<string, object>[])dic["rwd"];
-			length = arrRnk.Length;
+			int length = arrRnk.Length;
 			for(int i = 0; i < length; i++){
-				GameObject presentItem = Instantiate(objListItem, Vector3.zero, Quaternion.identity);
-				HalloweenRankRwdListItem item = presentItem.GetComponent<HalloweenRankRwdListItem>();
+				GameObject objItem = Instantiate(objListItem, Vector3.zero, Quaternion.identity);
+				HalloweenRankRwdListItem item = objItem.GetComponent<HalloweenRankRwdListItem>();
 				item.Target = gameObject;
 				item.RankItem = arrRnk[i];
 				item.RankIdx = i;
-				presentItem.name = "RankItem_" + i;
-				presentItem.transform.SetParent(objPresentContainer.transform);
-				presentItem.transform.localScale = Vector3.one;
-				presentItem.transform.localPosition = Vector3.zero;
+				objItem.name = "RankItem_" + i;
+				objItem.transform.SetParent(objPresentContainer.transform);
+				objItem.transform.localScale = Vector3.one;
+				objItem.transform.localPosition = Vector3.zero;
 			}
 		}
 	}
