@@ -248,7 +248,7 @@ public class HalloweenMenuController : BaseController
     }
 
     public void OnClickRankPopup() {
-        PopupManager.Instance.ShowHalloweenRnakPopup();
+        PopupManager.Instance.ShowHalloweenRankPopup();
     }
 
     void RefreshShopData() {

@@ -115,7 +115,7 @@ public class HalloweenRankPopup : GameDefine {
 
 	public void OnClickHalloweenRnakRewardPopup(){
 		SoundManager.Instance.PlayEffect(SoundEType.PS_EFFECT_41);
-		PopupManager.Instance.ShowHalloweenRnakRwdPopup();
+		PopupManager.Instance.ShowHalloweenRankRwdPopup();
 	}
 
 	public Sprite GetSprite(string name){

@@ -166,12 +166,12 @@ public class PopupManager : MonoBehaviour
 		MakePopup<HalloweenOpenPopup>();
 	}
 
-	public void ShowHalloweenRnakPopup()
+	public void ShowHalloweenRankPopup()
 	{
 		MakePopup<HalloweenRankPopup>();
 	}
 
-	public void ShowHalloweenRnakRwdPopup()
+	public void ShowHalloweenRankRwdPopup()
 	{
 		MakePopup<HalloweenRankRwdPopup>();
 	}
