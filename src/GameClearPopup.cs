@@ -52,17 +52,17 @@ public class GameClearPopup : GameDataDefine
 
 		StartCoroutine(ShowGameResult());
 
-		StartCoroutine(SetBounusInfo());
+		StartCoroutine(SetBonusInfo());
 
-		int dataItem = 0;
+		int rankCount = 0;
 		SearchStageRankData rankData = GameDataManager.Instance.GetRnkData();
 		if(rankData != null && rankData.ranks != null)
 		{
-			dataItem = rankData.ranks.Length;
-			if(rankData.Rnk > 10)	dataItem++;
+			rankCount = rankData.ranks.Length;
+			if(rankData.Rnk > 10)	rankCount++;
 		}
 
-		for(int i = 0; i < dataItem; i++)
+		for(int i = 0; i < rankCount; i++)
 		{
 			GameObject obj = Instantiate(objRankItem, Vector3.zero, Quaternion.identity) as GameObject;
 			obj.transform.SetParent(objRankContainer.transform);
@@ -155,7 +155,7 @@ public class GameClearPopup : GameDataDefine
 		}
 	}
 
-	private IEnumerator SetBounusInfo()
+	private IEnumerator SetBonusInfo()
 	{
 		yield return new WaitForEndOfFrame();
 
