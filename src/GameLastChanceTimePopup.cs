@@ -23,10 +23,10 @@ public class GameLastChanceTimePopup : MonoBehaviour
 		textHelp.text = TextManager.Instance.GetText (TextTypeEnum.Text_11_5);
 		if ( GameDataManager.Instance.GamePlayMode == GamePlayMode.HalloweenMode )
 		{
-			NetHalloweenRankData nhd = GameDataManager.Instance.GetNetHalloweenRankListData();
+			NetHalloweenRankData rankData = GameDataManager.Instance.GetNetHalloweenRankListData();
 			textBestScore.text = string.Empty+GameDataManager.Instance.GameScroe;
 			// A stored best of "0" means no score yet, so the current score is shown as the best.
-			string best = (string)nhd.me["scr"];
+			string best = (string)rankData.me["scr"];
 			if ( best.Equals( "0" ) )
 				best = string.Empty+GameDataManager.Instance.GameScroe;
 			textCurScore.text = string.Format( "{0} {1}", TextManager.Instance.GetText (TextTypeEnum.Text_17_7), best );

@@ -61,10 +61,9 @@ public class GameMissionPopup : MonoBehaviour
 		if ( type > 0 )
 		{
 			GameObject obj = Instantiate(Resources.Load("_Prefabs/Effect/pfTreasure"), Vector3.zero, Quaternion.identity) as GameObject;
-			TreasureManager sc = obj.GetComponent<TreasureManager>();
-			string spName = "";
-			spName = string.Format("tc_{0:D2}", (int)type);
-			sc.sprite = GetSprite (spName);
+			TreasureManager treasure = obj.GetComponent<TreasureManager>();
+			string spName = string.Format("tc_{0:D2}", (int)type);
+			treasure.sprite = GetSprite (spName);
 
 			obj.name = spName;
 			MakeGameObj( obj, pos, Vector3.one );
