@@ -51,12 +51,12 @@ public class UserInfoPopup : GameDefine {
         if (5 > GameDataManager.Instance.HeartCount) {
             // Seconds since the saved use time. Once a full charge period has passed, ShowMyInfo
             // re-runs the refill, which moves useTime forward so the countdown starts over.
-            int curTime = (int)(csTimeUtil.GetCurrentTime() - useTime);
-            if (curTime >= HEART_CHARGE_TIME) {
+            int elapsedTime = (int)(csTimeUtil.GetCurrentTime() - useTime);
+            if (elapsedTime >= HEART_CHARGE_TIME) {
                 ShowMyInfo ();
             }
             else {
-                int time = HEART_CHARGE_TIME - curTime;
+                int time = HEART_CHARGE_TIME - elapsedTime;
                 // Remaining seconds shown as MM:SS, e.g. 125 gives "02:05".
                 labHeartHelp.text = string.Format ("{0:D2}:{1:D2}", time / 60, time % 60);
             }
@@ -70,10 +70,10 @@ public class UserInfoPopup : GameDefine {
         // Must be read before the check below; Update relies on this cached value between refills.
         useTime = GameDataManager.Instance.getUseHeartTime ();
         if (5 > GameDataManager.Instance.HeartCount) {
-            int curTime = (int)(csTimeUtil.GetCurrentTime() - useTime);
-            if (curTime >= HEART_CHARGE_TIME) {
+            int elapsedTime = (int)(csTimeUtil.GetCurrentTime() - useTime);
+            if (elapsedTime >= HEART_CHARGE_TIME) {
                 // 최대 하트 개수보다 많이 주지 못하게 한다.
-                int count = curTime / HEART_CHARGE_TIME;
+                int count = elapsedTime / HEART_CHARGE_TIME;
                 if (5 <= (GameDataManager.Instance.HeartCount + count)) {
                     GameDataManager.Instance.HeartCount = 5;
                 }
