@@ -77,7 +77,7 @@ public class GameCrashPopup : MonoBehaviour
 		SoundManager.Instance.PlayEffect(SoundEType.PS_EFFECT_41);
 		if (isOk)
 		{
-			PopupManager.Instance.ShowBaseShop(1);
+			PopupManager.Instance.ShowBaseShop(SHOP_ITEM_TYPE.TYPE_DIA);
 		}
 	}
 
@@ -97,9 +97,8 @@ public class GameCrashPopup : MonoBehaviour
 		postData.Add("data", csNetworkManager.Instance.Encrypt(orgData));
 
 		orgData = JsonFx.Json.JsonWriter.Serialize(postData);
-		var jsonData = orgData;
 
-		csNetworkManager.Instance.AddParam("jsonData", jsonData);
+		csNetworkManager.Instance.AddParam("jsonData", orgData);
 
 		csNetworkManager.Instance.Request(RequestType._use, null, string.Empty);
 	}

@@ -23,10 +23,10 @@ public class GameLastChanceTimePopup : MonoBehaviour
 		textHelp.text = TextManager.Instance.GetText (TextTypeEnum.Text_11_5);
 		if ( GameDataManager.Instance.GamePlayMode == GamePlayMode.HalloweenMode )
 		{
-			NetHalloweenRankData nhd = GameDataManager.Instance.GetNetHalloweenRankListData();
+			NetHalloweenRankData rankData = GameDataManager.Instance.GetNetHalloweenRankListData();
 			textBestScore.text = string.Empty+GameDataManager.Instance.GameScroe;
 			// A stored best of "0" means no score yet, so the current score is shown as the best.
-			string best = (string)nhd.me["scr"];
+			string best = (string)rankData.me["scr"];
 			if ( best.Equals( "0" ) )
 				best = string.Empty+GameDataManager.Instance.GameScroe;
 			textCurScore.text = string.Format( "{0} {1}", TextManager.Instance.GetText (TextTypeEnum.Text_17_7), best );
@@ -74,7 +74,7 @@ public class GameLastChanceTimePopup : MonoBehaviour
 			RequestItemUse(1, needDia, GameDataManager.Instance.MapIdx+1 );
 			GameDataManager.Instance.DiaCount -= needDia;
 			// Both the live play time and the map info get the new value.
-			GameDataManager.Instance.PlayTime = (float)15;
+			GameDataManager.Instance.PlayTime = 15;
 			GameDataManager.Instance.GameMapInfo.PlayTime = 15;
 			PopupManager.Instance.DestoryPopup(this.gameObject);
 			GameDataManager.Instance.SaveGameData();
@@ -94,7 +94,7 @@ public class GameLastChanceTimePopup : MonoBehaviour
 		{
 			RequestItemUse(1, 5, GameDataManager.Instance.MapIdx+1 );
 			GameDataManager.Instance.DiaCount -= 5;
-			GameDataManager.Instance.PlayTime = (float)30;
+			GameDataManager.Instance.PlayTime = 30;
 			GameDataManager.Instance.GameMapInfo.PlayTime = 30;
 			PopupManager.Instance.DestoryPopup(this.gameObject);
 			GameDataManager.Instance.SaveGameData();
@@ -112,7 +112,7 @@ public class GameLastChanceTimePopup : MonoBehaviour
 		SoundManager.Instance.PlayEffect( SoundEType.PS_EFFECT_41 );
 		if ( isOk )
 		{
-			PopupManager.Instance.ShowBaseShop(1);
+			PopupManager.Instance.ShowBaseShop(SHOP_ITEM_TYPE.TYPE_DIA);
 		}
 	}
 
@@ -125,7 +125,7 @@ public class GameLastChanceTimePopup : MonoBehaviour
 
 		Dictionary<string, object> encData = new Dictionary<string, object>();
 
-		encData.Add( "enc", (int)1 );
+		encData.Add( "enc", 1 );
 		Dictionary<string, object> data = new Dictionary<string, object>();
 		data.Add("id", GameDataManager.Instance.UserId);
 		data.Add("type", type.ToString() );

@@ -245,7 +245,7 @@ public class HalloweenMenuController : BaseController
     }
 
     public void OnClickRankPopup() {
-        PopupManager.Instance.ShowHalloweenRnakPopup();
+        PopupManager.Instance.ShowHalloweenRankPopup();
     }
 
     void RefreshShopData() {
