@@ -183,13 +183,13 @@ public class CardManager : GameDefine {
 			int x = GameUtils.GetIdxToX(value);
 			int y = GameUtils.GetIdxToY (value);
 			// drawIdx is built from csMath.getAllSum over the row and column taken from Idx; floor
-			// h then adds a block of MAX_MAP_FLOOR_ARRY_CNT so each higher floor draws above the
+			// h then adds a block of MAX_MAP_FLOOR_ARRAY_CNT so each higher floor draws above the
 			// lower ones.
 			drawIdx = csMath.getAllSum(0, y);
 			drawIdx += csMath.getAllSum(y, x);
 
-			// Example: floor 2 with drawIdx 7 gives 2 * MAX_MAP_FLOOR_ARRY_CNT + 7.
-			siblingIndex = h * GameDefine.MAX_MAP_FLOOR_ARRY_CNT + drawIdx;
+			// Example: floor 2 with drawIdx 7 gives 2 * MAX_MAP_FLOOR_ARRAY_CNT + 7.
+			siblingIndex = h * GameDefine.MAX_MAP_FLOOR_ARRAY_CNT + drawIdx;
 		}
 	}
 	

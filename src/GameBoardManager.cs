@@ -148,10 +148,10 @@ public class GameBoardManager : GameDefine
 
 		CardManager cardManager = card.GetComponent<CardManager>();
 		cardManager.gameBoardMgr = this;
-		// Idx packs floor, row and column into one number: f * MAX_MAP_FLOOR_ARRY_CNT + y *
+		// Idx packs floor, row and column into one number: f * MAX_MAP_FLOOR_ARRAY_CNT + y *
 		// MAP_WIDTH + x. GetIdxCardManager and GameUtils.GetIdxTo* turn it back into cells, so
 		// both sides must use the same layout.
-		cardManager.Idx = f * MAX_MAP_FLOOR_ARRY_CNT + y * MAP_WIDTH + x;
+		cardManager.Idx = f * MAX_MAP_FLOOR_ARRAY_CNT + y * MAP_WIDTH + x;
 		cardManager.MapData = mapdata;
 		cardManager.CurPosition = position;
 		cardMgrs[f, y, x] = cardManager;

@@ -691,7 +691,7 @@ public class GameDataManager : GameDataDefine {
     /// Raises the level straight away and drops any collected pieces. An idx seen for the first
     /// time starts at level 1.
     /// </summary>
-    public bool levUpTreasuer(int idx) {
+    public bool levUpTreasure(int idx) {
         foreach (Treasure temp in saveData.treasure) {
             if (temp.idx == idx) {
                 if (treasureInfo [idx, temp.level, 0] > 0) {

@@ -15,11 +15,11 @@ public class GameDefine : MonoBehaviour
 	/// <summary>
 	/// 20 * 18 = 360 cells per floor.
 	/// </summary>
-	public static int MAX_MAP_FLOOR_ARRY_CNT = MAP_WIDTH * MAP_HEIGHT;
+	public static int MAX_MAP_FLOOR_ARRAY_CNT = MAP_WIDTH * MAP_HEIGHT;
 	/// <summary>
 	/// 5 * 360 = 1800 cells; a map file holds two bytes per cell, so 3600 bytes.
 	/// </summary>
-	public static int MAX_MAP_TOTAL_ARRAY_CNT = MAP_FLOOR * MAX_MAP_FLOOR_ARRY_CNT;
+	public static int MAX_MAP_TOTAL_ARRAY_CNT = MAP_FLOOR * MAX_MAP_FLOOR_ARRAY_CNT;
 
 	public static int DRAW_FLOOR_DEPTH = 10000;
 

@@ -88,7 +88,7 @@ public class GameStarShopPopup : GameDataDefine
             // Item 1 levels treasure 4 instead of mailing an item.
             if (itemIdx == 1)
             {
-				GameDataManager.Instance.levUpTreasuer(4);
+				GameDataManager.Instance.levUpTreasure(4);
             }
             else
             {

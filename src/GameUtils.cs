@@ -17,11 +17,11 @@ public class GameUtils : GameDefine
 
     /** 장마당 카드 개수 **/
     public static int GetFloorCardCount() {
-        return MAX_MAP_FLOOR_ARRY_CNT;
+        return MAX_MAP_FLOOR_ARRAY_CNT;
     }
 
     /** 장마당 전체 사이즈 얻기 **/
-    public static int GetMapMapSize() {
+    public static int GetMapSize() {
         return MAX_MAP_TOTAL_ARRAY_CNT;
     }
 

@@ -8,7 +8,7 @@ public class NetBattleManager : MonoBehaviour
 	private static NetBattleManager _instance;
 	
 	static int HEARTWAIT_TIME = 3;
-	float heartbeatWatiTime = HEARTWAIT_TIME;
+	float heartbeatWaitTime = HEARTWAIT_TIME;
 	
 	WebSocket webSocket;
 	

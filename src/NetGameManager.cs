@@ -25,7 +25,7 @@ public class NetGameManager : MonoBehaviour
 
     private WebSocket webSocket;
     private string GameUrl = "wss://gameserver.example/";
-    private float heartbeatWatiTime = HEARTWAIT_TIME;
+    private float heartbeatWaitTime = HEARTWAIT_TIME;
     private static int HEARTWAIT_TIME = 3;
 
 
@@ -81,14 +81,14 @@ public class NetGameManager : MonoBehaviour
 
                 recvPacket(recvData);
                
-                heartbeatWatiTime = HEARTWAIT_TIME;
+                heartbeatWaitTime = HEARTWAIT_TIME;
             }
             else
             {
-                heartbeatWatiTime -= Time.deltaTime;
-                if (heartbeatWatiTime <= 0)
+                heartbeatWaitTime -= Time.deltaTime;
+                if (heartbeatWaitTime <= 0)
                 {
-                    heartbeatWatiTime = HEARTWAIT_TIME;
+                    heartbeatWaitTime = HEARTWAIT_TIME;
                     SendPing();
                 }
             }

@@ -113,7 +113,7 @@ public class csNetworkManager : MonoBehaviour
 		}
 	}
 
-    public void ChanegSecurity()
+    public void ChangeSecurity()
     {
 		ClearParam();
         string enc = Encrypt(strRequestParam);

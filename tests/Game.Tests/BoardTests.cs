@@ -47,7 +47,7 @@ namespace Game.Tests
 			return Play.Show();
 		}
 
-		static string Name(int idx) => $"Card_{idx / GameDefine.MAX_MAP_FLOOR_ARRY_CNT}_{idx % GameDefine.MAX_MAP_FLOOR_ARRY_CNT:D3}";
+		static string Name(int idx) => $"Card_{idx / GameDefine.MAX_MAP_FLOOR_ARRAY_CNT}_{idx % GameDefine.MAX_MAP_FLOOR_ARRAY_CNT:D3}";
 
 		static CardManager CardOf(string name) => StandIn.SceneObjects().First(o => o.name == name).GetComponent<CardManager>();
 

@@ -119,7 +119,7 @@ namespace Game.Tests
 		public void TreasureShopShowsEachTreasuresLevelAndEffects()
 		{
 			Play.ToMenu();
-			GameDataManager.Instance.levUpTreasuer(4);
+			GameDataManager.Instance.levUpTreasure(4);
 			string screen = Play.Run("click OnClickBtnTreasure");
 			Assert.Contains("textItemName: Golden Crown", screen);
 			Assert.Contains("textCountInfo: 0/10", screen);
