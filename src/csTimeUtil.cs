@@ -4,8 +4,8 @@ using System;
 public class csTimeUtil
 {
 	public static long GetCurrentTime(){
-		DateTime dtTmp = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-		return (long)(DateTime.UtcNow - dtTmp).TotalSeconds;
+		DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+		return (long)(DateTime.UtcNow - epoch).TotalSeconds;
 	}
 
     public static string NowYMD() {
@@ -45,24 +45,24 @@ public class csTimeUtil
         long endTime = long.Parse(time);
         long remainTime = endTime - curTime;
         
-        long SEC = 60;
-        long MIN = SEC * 60;
-        long HOR = MIN * 24;
+        long MINUTE = 60;
+        long HOUR = MINUTE * 60;
+        long DAY = HOUR * 24;
         
         csDebug.d("cur : " + curTime);
         csDebug.d("remain : " + remainTime);
         
         if(remainTime >= 0) {
-            if(remainTime < SEC) {
+            if(remainTime < MINUTE) {
                 return string.Format("{0} Sec", remainTime);
-            } else if(remainTime < MIN) {
-                return string.Format("{0} Min {1} Sec", remainTime / SEC, remainTime % SEC);
-            } else if(remainTime < HOR) {
-                long min = (long)(remainTime / MIN);
-                long hor = (long)((remainTime % MIN) / SEC);
-                return string.Format("{0} Hor {1} Min", min, hor);
+            } else if(remainTime < HOUR) {
+                return string.Format("{0} Min {1} Sec", remainTime / MINUTE, remainTime % MINUTE);
+            } else if(remainTime < DAY) {
+                long hours = remainTime / HOUR;
+                long minutes = (remainTime % HOUR) / MINUTE;
+                return string.Format("{0} Hor {1} Min", hours, minutes);
             } else {
-                long day = (long)(remainTime / HOR);
+                long day = remainTime / DAY;
                 return string.Format("{0} Day", day);
             }
         }
