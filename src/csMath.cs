@@ -7,12 +7,12 @@ public class csMath : MonoBehaviour
     }
 
     public static int getAllSum(int start, int cnt) {
-    	int val = 0;
+    	int sum = 0;
 
     	for(int i=0; i<=cnt; i++) {
-    		val += (start + i);
+    		sum += (start + i);
     	}
 
-    	return val;
+    	return sum;
     }
 }

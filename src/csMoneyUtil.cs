@@ -6,9 +6,9 @@ public class csMoneyUtil
 	private static ArrayList strArray = new ArrayList();
 
 	public static int CompareMoney(string pMoney, string cMoney) {
-		string tmp = MinusMoney(pMoney, cMoney);
-		if(tmp[0] == '0') return 0;
-		else if(tmp[0] == '-') return -1;
+		string diff = MinusMoney(pMoney, cMoney);
+		if(diff[0] == '0') return 0;
+		else if(diff[0] == '-') return -1;
 		return 1;
 	}
 
@@ -58,18 +58,18 @@ public class csMoneyUtil
 		string calMoney = ZeroFullMoney(money, max);
 		
 		strArray.Clear();
-		int tmp = 0;
+		int carry = 0;
 		for(int i=max-1; i>=0; i--) {
 			int umoney = userMoney[i] - 48;
 			int cmoney = calMoney[i] - 48;
 
-			int val = umoney + cmoney + tmp;
-			tmp = val / 10;
+			int val = umoney + cmoney + carry;
+			carry = val / 10;
 			strArray.Insert(0, string.Format("{0}", (val % 10)));
 		}
 
-		if(tmp > 0) {
-			strArray.Insert(0, string.Format("{0}", tmp));
+		if(carry > 0) {
+			strArray.Insert(0, string.Format("{0}", carry));
 		}
 
 		string r_val = string.Empty;
@@ -92,37 +92,37 @@ public class csMoneyUtil
 		string calMoney = ZeroFullMoney(money, max);
 		
 		strArray.Clear();
-		int tmp = 0;
+		int borrow = 0;
 		for(int i=max-1; i>=0; i--) {
-			int umoney = (userMoney[i] - 48) - tmp;
+			int umoney = (userMoney[i] - 48) - borrow;
 			int cmoney = calMoney[i] - 48;
 			
 			int val = 0;
 			if(umoney >= cmoney) {
 				val = umoney - cmoney;
-				tmp = 0;
+				borrow = 0;
 			} else {
 				val = umoney + 10 - cmoney;
-				tmp = 1;
+				borrow = 1;
 			}
 			strArray.Insert(0, string.Format("{0}", val));
 		}
 
-		if(tmp > 0) {
+		if(borrow > 0) {
 			strArray.Clear();
 			
-			tmp = 0;
+			borrow = 0;
 			for(int i=max-1; i>=0; i--) {
-				int umoney = (calMoney[i] - 48) - tmp;
+				int umoney = (calMoney[i] - 48) - borrow;
 				int cmoney = userMoney[i] - 48;
 				
 				int val = 0;
 				if(umoney >= cmoney) {
 					val = umoney - cmoney;
-					tmp = 0;
+					borrow = 0;
 				} else {
 					val = umoney + 10 - cmoney;
-					tmp = 1;
+					borrow = 1;
 				}
 				strArray.Insert(0, string.Format("{0}", val));
 			}

@@ -74,8 +74,8 @@ public class csNetRequest : MonoBehaviour {
         }
 
         if (Application.isEditor) {
-            byte[] test = form.data;          
-            csDebug.d("===== WWWWForm : " + System.Text.Encoding.UTF8.GetString(test));
+            byte[] formData = form.data;          
+            csDebug.d("===== WWWWForm : " + System.Text.Encoding.UTF8.GetString(formData));
         }
 
         WWW www = new WWW(getUrl(type), form);

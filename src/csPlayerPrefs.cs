@@ -55,9 +55,9 @@ public class csPlayerPrefs : MonoBehaviour
     }
 
     public static int GetOptionBooster() {
-        int val = GetDataInt(KEY_BOOSTER, 0);
-        if(val > 3) return 0;
-        return val;
+        int level = GetDataInt(KEY_BOOSTER, 0);
+        if(level > 3) return 0;
+        return level;
     }
 
     public static void SetOptionBooster(int level) {
