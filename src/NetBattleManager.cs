@@ -157,20 +157,20 @@ public class NetBattleManager : MonoBehaviour
                 string reply = webSocket.RecvString();
                 if (reply != null && reply.Length > 0)
                 {
-                    BaseParser pp = new BaseParser();
-                    Dictionary<string, object> objdata = pp.Parser(reply);
+                    BaseParser parser = new BaseParser();
+                    Dictionary<string, object> objdata = parser.Parser(reply);
 					int cmd = (int)objdata["cd"];
 					if( cmd == 9000 )
 					{
 						int enc = (int)objdata["enc"];
 						if( enc == 1 )
 						{
-							string desc = csNetworkManager.Instance.Decrypt( (string)objdata["data"] );
-							csDebug.d( "######### decData : " + desc );
+							string dec = csNetworkManager.Instance.Decrypt( (string)objdata["data"] );
+							csDebug.d( "######### decData : " + dec );
 
-							Dictionary<string, object> objdata2 = pp.Parser( desc );
+							Dictionary<string, object> decdata = parser.Parser( dec );
 
-							ParserServer( objdata2 );
+							ParserServer( decdata );
 						}
 						else
 						{
@@ -187,8 +187,8 @@ public class NetBattleManager : MonoBehaviour
 							string dec = csNetworkManager.Instance.Decrypt( (string)objdata["data"] );
 
 							csDebug.d( "######### decData : " + dec );
-							Dictionary<string, object> objdata2 = pp.Parser( dec );
-							Parser( objdata2 );
+							Dictionary<string, object> decdata = parser.Parser( dec );
+							Parser( decdata );
 						}
 						else
 						{
@@ -233,12 +233,12 @@ public class NetBattleManager : MonoBehaviour
 		}
 		else if( cmd == BattleType.ReqMatch )
 		{
-            int[] tmpItemFive = new int[ 4 ];
+            int[] items = new int[ 4 ];
 			{
 				json.Add( "nick", GameDataManager.Instance.UserNick );
                 json.Add("cid", 1);
                 json.Add("clv", 1);
-                json.Add( "itm", tmpItemFive );
+                json.Add( "itm", items );
 			}
 			
 			// ranking fixed 1

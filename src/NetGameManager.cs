@@ -105,14 +105,14 @@ public class NetGameManager : MonoBehaviour
     public void SendPing()
     {
         byte []packet = new byte[1];
-        writeByte(packet, (byte)(int)PacketType.Ping, (byte)0);
+        writeByte(packet, (byte)PacketType.Ping, (byte)0);
         StartCoroutine(sendPacket(packet));
     }
 
     public void SendConnectRoom(uint roomTime, ushort roomOrder, uint ticket, byte order)
     {
         byte []packet = new byte[1 + 4 + 2 + 4 + 1];
-        writeByte(packet, (byte)(int)PacketType.ConnectRoom, (byte)0);
+        writeByte(packet, (byte)PacketType.ConnectRoom, (byte)0);
         writeByteUInt32(packet, roomTime, (byte)(1 + 0));
         writeByteUInt16(packet, roomOrder, (byte)(1 + 4));
         writeByteUInt32(packet, ticket, (byte)(1 + 6));
@@ -123,7 +123,7 @@ public class NetGameManager : MonoBehaviour
     public void SendReConnectRoom(uint roomTime, ushort roomOrder, uint ticket, byte order)
     {
         byte[] packet = new byte[1 + 4 + 2 + 4 + 1];
-        writeByte(packet, (byte)(int)PacketType.ReConnectRoom, (byte)0);
+        writeByte(packet, (byte)PacketType.ReConnectRoom, (byte)0);
         writeByteUInt32(packet, roomTime, (byte)(1 + 0));
         writeByteUInt16(packet, roomOrder, (byte)(1 + 4));
         writeByteUInt32(packet, ticket, (byte)(1 + 6));
@@ -134,7 +134,7 @@ public class NetGameManager : MonoBehaviour
     public void SendCardBoom(byte order, byte cardCnt)
     {
         byte[] packet = new byte[1 + 1 + 1];
-        writeByte(packet, (byte)(int)PacketType.CardBoom, (byte)0);
+        writeByte(packet, (byte)PacketType.CardBoom, (byte)0);
         writeByte(packet, order, (byte)(1 + 0));
         writeByte(packet, cardCnt, (byte)(1 + 1));
         StartCoroutine(sendPacket(packet));
@@ -143,7 +143,7 @@ public class NetGameManager : MonoBehaviour
     public void SendUserAttack(byte order, byte attack )
     {
         byte[] packet = new byte[1 + 1 + 1];
-        writeByte(packet, (byte)(int)PacketType.UserAttack, (byte)0);
+        writeByte(packet, (byte)PacketType.UserAttack, (byte)0);
         writeByte(packet, order, (byte)(1 + 0));
         writeByte(packet, attack, (byte)(1 + 1));
         StartCoroutine(sendPacket(packet));

@@ -259,8 +259,8 @@ public class csNetworkManager : MonoBehaviour
 	{
         csDebug.d("=Parser : " + msg);
 		
-		BaseParser pp = new BaseParser();		
-		Dictionary<string, object> objdata = pp.Parser(msg);
+		BaseParser parser = new BaseParser();		
+		Dictionary<string, object> objdata = parser.Parser(msg);
 		string cd = string.Format( "{0}", objdata["cd"] );
 		
 		if( cd.Equals( "0" ) )
@@ -270,8 +270,8 @@ public class csNetworkManager : MonoBehaviour
 			{
                 string dec = Decrypt((string)objdata["data"]);
 				csDebug.d( "######### decData : " + dec );
-				Dictionary<string, object> objdata2 = pp.Parser( dec );
-				RecvSuccess( objdata2 );
+				Dictionary<string, object> decdata = parser.Parser( dec );
+				RecvSuccess( decdata );
 			}
 			else
 			{
