@@ -116,7 +116,7 @@ public class GameDefine : MonoBehaviour
 	/// <summary>
 	/// One strip is 10 background images tall: 284 * 10 = 2840.
 	/// </summary>
-	public static int BG_STAGE_HEIGHT = BG_IMG_HEIGHT * 10;
+	public static int BG_STAGE_HEIGHT = BG_IMG_HEIGHT * STAGE_BG_CNT;
 
 	protected int[] gameBgIdx =
 	{

@@ -10,9 +10,7 @@ public class GameUtils : GameDefine
         int px = CARD_START_POSITION_X + x * CARD_WIDTH_HALF - f * FLOOR_MOVE_X;
         int py = CARD_START_POSITION_Y - y * CARD_HEIGHT_HALF + f * FLOOR_MOVE_Y;
 
-        Vector3 pos = new Vector3(px, py, 0);
-
-        return pos;
+        return new Vector3(px, py, 0);
     }
 
     /** 장마당 카드 개수 **/

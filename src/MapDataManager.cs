@@ -127,8 +127,6 @@ public class MapDataManager : MonoBehaviour
 	// ---------------------------------------------------------------------
 	public bool SaveMapInfoData(int idx)
 	{		
-		byte[] bData = cacheMapData;
-		
 		string path = GetMapInfoPath(idx);
 		
 		if (File.Exists(path))
@@ -184,8 +182,7 @@ public class MapDataManager : MonoBehaviour
 	{
 		// Map indexes are zero-based but file names are one-based and padded to four digits, so
 		// idx 0 gives "MapInfo/Map_0001".
-		string result = string.Format("MapInfo/Map_{0:D4}", idx + 1);
-		return result;
+		return string.Format("MapInfo/Map_{0:D4}", idx + 1);
 	}
 
 	private string GetMapInfoPath(int idx)
@@ -216,13 +213,11 @@ public class MapDataManager : MonoBehaviour
 			// SubIdx is appended only when a map is split into more than one part, and it is not
 			// padded: idx 4, subIdx 2 gives "MapData/Map_0005_2". With maxCnt of 1 or less, subIdx
 			// is ignored.
-			string result = string.Format("MapData/Map_{0:D4}_{1:D}", idx + 1, subIdx);
-			return result;
+			return string.Format("MapData/Map_{0:D4}_{1:D}", idx + 1, subIdx);
 		}
 		else
 		{			
-			string result = string.Format("MapData/Map_{0:D4}", idx + 1);
-			return result;
+			return string.Format("MapData/Map_{0:D4}", idx + 1);
 		}
 	}
 
@@ -252,8 +247,7 @@ public class MapDataManager : MonoBehaviour
 
 	private string GetMapPathLocalId(string mapId)
 	{
-		string result = string.Format("MapData/Map_{0}", mapId);
-		return result;
+		return string.Format("MapData/Map_{0}", mapId);
 	}
 	
 	private string GetMapPathId(string mapId)
