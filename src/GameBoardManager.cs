@@ -859,14 +859,14 @@ public class GameBoardManager : GameDefine
             stars[i].fillAmount = 0;
             starOn[i] = false;
         }
-        GameDataManager.Instance.GameScroe = 0;
-        labelScore.text = string.Format("{0}", GameDataManager.Instance.GameScroe);
+        GameDataManager.Instance.GameScore = 0;
+        labelScore.text = string.Format("{0}", GameDataManager.Instance.GameScore);
         gameHintMgr.InitData();
     }
 
     public void MinusScore(int score)
 	{
-		GameDataManager.Instance.GameScroe -= score;
+		GameDataManager.Instance.GameScore -= score;
 		RefreshScore();
 	}
 
@@ -881,7 +881,7 @@ public class GameBoardManager : GameDefine
         // Halloween always uses 10 per card.
         int cnt = Math.Max(1, comboMgr.ComboCount);
 
-		GameDataManager.Instance.GameScroe += score * cnt;
+		GameDataManager.Instance.GameScore += score * cnt;
 
 		RefreshScore();
 		return score * cnt;
@@ -895,18 +895,18 @@ public class GameBoardManager : GameDefine
 	{
 		float v1;
 		float v2;
-		labelScore.text = string.Format("{0}", GameDataManager.Instance.GameScroe);
-		if (GameDataManager.Instance.GameScroe < GameDataManager.Instance.GetStarScore(0))
+		labelScore.text = string.Format("{0}", GameDataManager.Instance.GameScore);
+		if (GameDataManager.Instance.GameScore < GameDataManager.Instance.GetStarScore(0))
 		{
-			v1 = GameDataManager.Instance.GameScroe;
+			v1 = GameDataManager.Instance.GameScore;
 			v2 = GameDataManager.Instance.GetStarScore(0);
 			stars[0].fillAmount = v1 / v2;
 			stars[1].fillAmount = 0;
 			stars[2].fillAmount = 0;
 		}
-		else if (GameDataManager.Instance.GameScroe < GameDataManager.Instance.GetStarScore(1))
+		else if (GameDataManager.Instance.GameScore < GameDataManager.Instance.GetStarScore(1))
 		{
-			v1 = GameDataManager.Instance.GameScroe - GameDataManager.Instance.GetStarScore(0);
+			v1 = GameDataManager.Instance.GameScore - GameDataManager.Instance.GetStarScore(0);
 			v2 = GameDataManager.Instance.GetStarScore(1) - GameDataManager.Instance.GetStarScore(0);
 			stars[0].fillAmount = 1;
 			stars[1].fillAmount = v1 / v2;
@@ -914,7 +914,7 @@ public class GameBoardManager : GameDefine
 		}
 		else
 		{
-			v1 = GameDataManager.Instance.GameScroe - GameDataManager.Instance.GetStarScore(1);
+			v1 = GameDataManager.Instance.GameScore - GameDataManager.Instance.GetStarScore(1);
 			v2 = GameDataManager.Instance.GetStarScore(2) - GameDataManager.Instance.GetStarScore(1);
 			stars[0].fillAmount = 1;
 			stars[1].fillAmount = 1;

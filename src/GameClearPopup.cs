@@ -42,7 +42,7 @@ public class GameClearPopup : GameDataDefine
 		textTitlRetry.text = TextManager.Instance.GetText(TextTypeEnum.Text_6_4);
 		textTitlNext.text = TextManager.Instance.GetText(TextTypeEnum.Text_6_5);
 
-		labelScore.text = string.Format("{0}", GameDataManager.Instance.GameScroe);
+		labelScore.text = string.Format("{0}", GameDataManager.Instance.GameScore);
 		textGetCoin.text = string.Format("{0}", GameDataManager.Instance.GameCoin);
 
 		imgBonusScore.gameObject.SetActive((GameDataManager.Instance.BonusScore > 0));
@@ -117,7 +117,7 @@ public class GameClearPopup : GameDataDefine
 	private IEnumerator ShowGameResult()
 	{
 		int starCount = 0;
-		float score = GameDataManager.Instance.GameScroe;
+		float score = GameDataManager.Instance.GameScore;
 		for (int i = 0 ; i < 3 ; i++)
 		{
 			if (score >= GameDataManager.Instance.GetStarScore(i))

@@ -20,7 +20,7 @@ public class GameDataManager : GameDataDefine {
 
     private bool isEasyMode;
 
-    private int _gameScroe;
+    private int _gameScore;
     private int gameCoin;
 
     private bool _useGlasses;
@@ -139,9 +139,9 @@ public class GameDataManager : GameDataDefine {
         }
     }
 
-    public int GameScroe {
-        get { return _gameScroe; }
-        set { _gameScroe = value; }
+    public int GameScore {
+        get { return _gameScore; }
+        set { _gameScore = value; }
     }
 
     public int GameCoin {

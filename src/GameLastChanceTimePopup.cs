@@ -24,11 +24,11 @@ public class GameLastChanceTimePopup : MonoBehaviour
 		if ( GameDataManager.Instance.GamePlayMode == GamePlayMode.HalloweenMode )
 		{
 			NetHalloweenRankData nhd = GameDataManager.Instance.GetNetHalloweenRankListData();
-			textBestScore.text = string.Empty+GameDataManager.Instance.GameScroe;
+			textBestScore.text = string.Empty+GameDataManager.Instance.GameScore;
 			// A stored best of "0" means no score yet, so the current score is shown as the best.
 			string best = (string)nhd.me["scr"];
 			if ( best.Equals( "0" ) )
-				best = string.Empty+GameDataManager.Instance.GameScroe;
+				best = string.Empty+GameDataManager.Instance.GameScore;
 			textCurScore.text = string.Format( "{0} {1}", TextManager.Instance.GetText (TextTypeEnum.Text_17_7), best );
 		}
 		PopupManager.Instance.ShowMyInfo ( false );

@@ -229,7 +229,7 @@ public class GameResultSuccessPopup : GameDataDefine
             }
         }
 
-        GameDataManager.Instance.GameScroe += GameDataManager.Instance.BonusScore;
+        GameDataManager.Instance.GameScore += GameDataManager.Instance.BonusScore;
 
         // On a timed stage each whole second left adds 10 points, e.g. 12.7 s adds 120; time is
         // truncated before scoring.
@@ -237,10 +237,10 @@ public class GameResultSuccessPopup : GameDataDefine
         csDebug.e("remainTime : " + remainTime );
         if (remainTime > 0)
         {
-            GameDataManager.Instance.GameScroe += remainTime*10;
+            GameDataManager.Instance.GameScore += remainTime*10;
         }
 
-        int resultScore = GameDataManager.Instance.GameScroe;
+        int resultScore = GameDataManager.Instance.GameScore;
         
         // One star for each of the three thresholds met, giving 0 to 3.
         for (int i=0; i<3; i++)
@@ -398,7 +398,7 @@ public class GameResultSuccessPopup : GameDataDefine
         Dictionary<string, object> contentsParam = new Dictionary<string, object>();
         contentsParam.Add("id", GameDataManager.Instance.UserId );
         contentsParam.Add("lvl", GameDataManager.Instance.MapIdx+1 );
-        contentsParam.Add("scr", GameDataManager.Instance.GameScroe );
+        contentsParam.Add("scr", GameDataManager.Instance.GameScore );
         contentsParam.Add("mode", ((GameDataManager.Instance.GamePlayMode==GamePlayMode.StroyCaveMode)?"2":"1") );
         string strContents = JsonFx.Json.JsonWriter.Serialize(contentsParam);
         retParam.Add("data", csNetworkManager.Instance.Encrypt( strContents ));

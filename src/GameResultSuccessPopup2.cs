@@ -61,19 +61,19 @@ public class GameResultSuccessPopup2 : GameDataDefine
             }
         }
 
-        GameDataManager.Instance.GameScroe += GameDataManager.Instance.BonusScore;
+        GameDataManager.Instance.GameScore += GameDataManager.Instance.BonusScore;
 
         int remainTime = (int)GameDataManager.Instance.PlayTime;
         if (remainTime > 0)
         {
             // 10 points for each whole second left.
-            GameDataManager.Instance.GameScroe += remainTime*10;
+            GameDataManager.Instance.GameScore += remainTime*10;
         }
 
         // The request runs before the score text is set; both use the final score including
         // bonuses.
         RequestUpdateStageRank();
-        textMyScore.text = string.Empty + GameDataManager.Instance.GameScroe;
+        textMyScore.text = string.Empty + GameDataManager.Instance.GameScore;
 
         SoundManager.Instance.PlayEffect(SoundEType.PS_BGM_03);
 
@@ -148,7 +148,7 @@ public class GameResultSuccessPopup2 : GameDataDefine
 
         Dictionary<string, object> contentsParam = new Dictionary<string, object>();
         contentsParam.Add("id", GameDataManager.Instance.UserId );
-        contentsParam.Add("scr", GameDataManager.Instance.GameScroe );
+        contentsParam.Add("scr", GameDataManager.Instance.GameScore );
         string strContents = JsonFx.Json.JsonWriter.Serialize(contentsParam);
         retParam.Add("data", csNetworkManager.Instance.Encrypt( strContents ));
 

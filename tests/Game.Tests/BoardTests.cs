@@ -496,7 +496,7 @@ namespace Game.Tests
 			string screen = Play.Show();
 			Assert.Contains("popup: GameResultSuccessPopup", screen);
 			Assert.Contains("/1/lvl", log);
-			int score = GameDataManager.Instance.GameScroe;
+			int score = GameDataManager.Instance.GameScore;
 			int stars = Enumerable.Range(0, 3).Count(i => score >= GameDataManager.Instance.GetStarScore(i));
 			Assert.Equal(stars, GameDataManager.Instance.getStar(0));
 			Assert.Equal(1, GameDataManager.Instance.PlayStage);

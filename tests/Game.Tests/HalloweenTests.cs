@@ -178,7 +178,7 @@ namespace Game.Tests
 		public void ResultAddsTenPerSecondLeftAndSendsIdAndScore()
 		{
 			ToEventGame();
-			GameDataManager.Instance.GameScroe = 300;
+			GameDataManager.Instance.GameScore = 300;
 			GameDataManager.Instance.PlayTime = 12.5f;
 			PopupManager.Instance.ShowGameSuccess2(Play.Find<GameBoardManager>().gameObject);
 			StandIn.Step();
