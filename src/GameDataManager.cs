@@ -664,13 +664,13 @@ public class GameDataManager : GameDataDefine {
     /// up. An idx seen for the first time starts at level 0 with 1 piece.
     /// </summary>
     public bool addTreasure(int idx) {
-        foreach (Treasure temp in saveData.treasure) {
-            if (temp.idx == idx) {
-                if (treasureInfo [idx, temp.level, 0] > 0) {
-                    temp.count++;
-                    if (temp.count >= treasureInfo [idx, temp.level, 0]) {
-                        temp.count = 0;
-                        temp.level++;
+        foreach (Treasure treasure in saveData.treasure) {
+            if (treasure.idx == idx) {
+                if (treasureInfo [idx, treasure.level, 0] > 0) {
+                    treasure.count++;
+                    if (treasure.count >= treasureInfo [idx, treasure.level, 0]) {
+                        treasure.count = 0;
+                        treasure.level++;
                     }
                     return true;
                 }
@@ -692,11 +692,11 @@ public class GameDataManager : GameDataDefine {
     /// time starts at level 1.
     /// </summary>
     public bool levUpTreasure(int idx) {
-        foreach (Treasure temp in saveData.treasure) {
-            if (temp.idx == idx) {
-                if (treasureInfo [idx, temp.level, 0] > 0) {
-                    temp.count = 0;
-                    temp.level++;
+        foreach (Treasure treasure in saveData.treasure) {
+            if (treasure.idx == idx) {
+                if (treasureInfo [idx, treasure.level, 0] > 0) {
+                    treasure.count = 0;
+                    treasure.level++;
                     return true;
                 }
                 else {
@@ -713,18 +713,18 @@ public class GameDataManager : GameDataDefine {
     }
 
     public int getTreasureLevel(int idx) {
-        foreach (Treasure temp in saveData.treasure) {
-            if (temp.idx == idx) {
-                return temp.level;
+        foreach (Treasure treasure in saveData.treasure) {
+            if (treasure.idx == idx) {
+                return treasure.level;
             }
         }
         return 0;
     }
 
     public int getTreasureCount(int idx) {
-        foreach (Treasure temp in saveData.treasure) {
-            if (temp.idx == idx) {
-                return temp.count;
+        foreach (Treasure treasure in saveData.treasure) {
+            if (treasure.idx == idx) {
+                return treasure.count;
             }
         }
         return 0;
