@@ -148,10 +148,10 @@ public class GameBoardManager : GameDefine
 
 		CardManager cardManager = card.GetComponent<CardManager>();
 		cardManager.gameBoardMgr = this;
-		// Idx packs floor, row and column into one number: f * MAX_MAP_FLOOR_ARRY_CNT + y *
+		// Idx packs floor, row and column into one number: f * MAX_MAP_FLOOR_ARRAY_CNT + y *
 		// MAP_WIDTH + x. GetIdxCardManager and GameUtils.GetIdxTo* turn it back into cells, so
 		// both sides must use the same layout.
-		cardManager.Idx = f * MAX_MAP_FLOOR_ARRY_CNT + y * MAP_WIDTH + x;
+		cardManager.Idx = f * MAX_MAP_FLOOR_ARRAY_CNT + y * MAP_WIDTH + x;
 		cardManager.MapData = mapdata;
 		cardManager.CurPosition = position;
 		cardMgrs[f, y, x] = cardManager;
@@ -859,14 +859,14 @@ public class GameBoardManager : GameDefine
             stars[i].fillAmount = 0;
             starOn[i] = false;
         }
-        GameDataManager.Instance.GameScroe = 0;
-        labelScore.text = string.Format("{0}", GameDataManager.Instance.GameScroe);
+        GameDataManager.Instance.GameScore = 0;
+        labelScore.text = string.Format("{0}", GameDataManager.Instance.GameScore);
         gameHintMgr.InitData();
     }
 
     public void MinusScore(int score)
 	{
-		GameDataManager.Instance.GameScroe -= score;
+		GameDataManager.Instance.GameScore -= score;
 		RefreshScore();
 	}
 
@@ -881,7 +881,7 @@ public class GameBoardManager : GameDefine
         // Halloween always uses 10 per card.
         int multiplier = Math.Max(1, comboMgr.ComboCount);
 
-		GameDataManager.Instance.GameScroe += score * multiplier;
+		GameDataManager.Instance.GameScore += score * multiplier;
 
 		RefreshScore();
 		return score * multiplier;
@@ -895,18 +895,18 @@ public class GameBoardManager : GameDefine
 	{
 		float bandScore;
 		float bandSize;
-		labelScore.text = string.Format("{0}", GameDataManager.Instance.GameScroe);
-		if (GameDataManager.Instance.GameScroe < GameDataManager.Instance.GetStarScore(0))
+		labelScore.text = string.Format("{0}", GameDataManager.Instance.GameScore);
+		if (GameDataManager.Instance.GameScore < GameDataManager.Instance.GetStarScore(0))
 		{
-			bandScore = GameDataManager.Instance.GameScroe;
+			bandScore = GameDataManager.Instance.GameScore;
 			bandSize = GameDataManager.Instance.GetStarScore(0);
 			stars[0].fillAmount = bandScore / bandSize;
 			stars[1].fillAmount = 0;
 			stars[2].fillAmount = 0;
 		}
-		else if (GameDataManager.Instance.GameScroe < GameDataManager.Instance.GetStarScore(1))
+		else if (GameDataManager.Instance.GameScore < GameDataManager.Instance.GetStarScore(1))
 		{
-			bandScore = GameDataManager.Instance.GameScroe - GameDataManager.Instance.GetStarScore(0);
+			bandScore = GameDataManager.Instance.GameScore - GameDataManager.Instance.GetStarScore(0);
 			bandSize = GameDataManager.Instance.GetStarScore(1) - GameDataManager.Instance.GetStarScore(0);
 			stars[0].fillAmount = 1;
 			stars[1].fillAmount = bandScore / bandSize;
@@ -914,7 +914,7 @@ public class GameBoardManager : GameDefine
 		}
 		else
 		{
-			bandScore = GameDataManager.Instance.GameScroe - GameDataManager.Instance.GetStarScore(1);
+			bandScore = GameDataManager.Instance.GameScore - GameDataManager.Instance.GetStarScore(1);
 			bandSize = GameDataManager.Instance.GetStarScore(2) - GameDataManager.Instance.GetStarScore(1);
 			stars[0].fillAmount = 1;
 			stars[1].fillAmount = 1;

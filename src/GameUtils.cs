@@ -10,18 +10,16 @@ public class GameUtils : GameDefine
         int px = CARD_START_POSITION_X + x * CARD_WIDTH_HALF - f * FLOOR_MOVE_X;
         int py = CARD_START_POSITION_Y - y * CARD_HEIGHT_HALF + f * FLOOR_MOVE_Y;
 
-        Vector3 pos = new Vector3(px, py, 0);
-
-        return pos;
+        return new Vector3(px, py, 0);
     }
 
     /** 장마당 카드 개수 **/
     public static int GetFloorCardCount() {
-        return MAX_MAP_FLOOR_ARRY_CNT;
+        return MAX_MAP_FLOOR_ARRAY_CNT;
     }
 
     /** 장마당 전체 사이즈 얻기 **/
-    public static int GetMapMapSize() {
+    public static int GetMapSize() {
         return MAX_MAP_TOTAL_ARRAY_CNT;
     }
 

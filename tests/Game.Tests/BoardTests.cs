@@ -47,7 +47,7 @@ namespace Game.Tests
 			return Play.Show();
 		}
 
-		static string Name(int idx) => $"Card_{idx / GameDefine.MAX_MAP_FLOOR_ARRY_CNT}_{idx % GameDefine.MAX_MAP_FLOOR_ARRY_CNT:D3}";
+		static string Name(int idx) => $"Card_{idx / GameDefine.MAX_MAP_FLOOR_ARRAY_CNT}_{idx % GameDefine.MAX_MAP_FLOOR_ARRAY_CNT:D3}";
 
 		static CardManager CardOf(string name) => StandIn.SceneObjects().First(o => o.name == name).GetComponent<CardManager>();
 
@@ -496,7 +496,7 @@ namespace Game.Tests
 			string screen = Play.Show();
 			Assert.Contains("popup: GameResultSuccessPopup", screen);
 			Assert.Contains("/1/lvl", log);
-			int score = GameDataManager.Instance.GameScroe;
+			int score = GameDataManager.Instance.GameScore;
 			int stars = Enumerable.Range(0, 3).Count(i => score >= GameDataManager.Instance.GetStarScore(i));
 			Assert.Equal(stars, GameDataManager.Instance.getStar(0));
 			Assert.Equal(1, GameDataManager.Instance.PlayStage);
