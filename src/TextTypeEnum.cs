@@ -36,7 +36,7 @@ public enum TextTypeEnum
 	Text_6_5 = 39,
 	Text_7_1 = 59,
 	Text_7_2 = 60,
-	// treasure names: TreasureShopPopup (TextTypeEnum)(60 + 1 + menuIdx) and GameResultSuccessPopup (TextTypeEnum)(61 + j2), treasure index 0-5 -> 61-66
+	// treasure names: TreasureShopPopup and GameResultSuccessPopup read Text_7_3 + the treasure index, treasure index 0-5 -> 61-66
 	Text_7_3 = 61,
 	Text_7_4 = 62,
 	Text_7_5 = 63,
